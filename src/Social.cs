@@ -1,0 +1,6 @@
+/// <summary>
+/// SNS連携用（GameManagerが持つだけで、まだ何もしない）
+/// </summary>
+public class Social
+{
+}

@@ -20,9 +20,6 @@ public class SeceneChange : MonoBehaviour
 
 		ClearStage = PlayerPrefs.GetInt("ClearStage", 0);
 		Debug.Log("お前のクリアしたステージ数は" + ClearStage);
-		//テスト用にクリアしたステージ数を固定している
-		ClearStage = 2;
-		Debug.Log("お前のクリアしたステージ数は" + ClearStage);
 
 		if (Application.loadedLevelName != "StageSelect")
 		{
@@ -88,7 +85,7 @@ public class SeceneChange : MonoBehaviour
         
 		yield return new WaitForSeconds(0.3f);
         
-		Application.LoadLevel("stselect");
+		Application.LoadLevel("StageSelect");
 
 	}
 

@@ -233,8 +233,8 @@ public class Stage10 : GameManager {
 
 	void GotoBadEnd()
 	{		
-		// The bad-end flag is stored as the string "True" before the scene change.
-		PlayerPrefs.SetString("BadEnd",true.ToString());
+		// The bad-end flag is stored as the string "true" that its readers compare with.
+		PlayerPrefs.SetString("BadEnd","true");
 		StartCoroutine(MyEffect.AlphaFade(uiManager.fadeAnime , 2 , 255 ,()=>{
 		Application.LoadLevel("BadEnd");
 		}));

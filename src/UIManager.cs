@@ -603,7 +603,7 @@ public class UIManager : Singleton <UIManager> {
 
 	#region 不具合制報告メール
 	public void SetReport() {
-		StartCoroutine ("Report");
+		OnReport ();
 	}
 
 	public void OnReport() {

@@ -39,13 +39,13 @@ public static class Scene
 	}
 
 	/// <summary>
-	/// An object with component T at a spot of its own inside the parent (or at x, y when given).
-	/// UI widgets get a 2D collider, 3D sprites a collider, as the scene's tappable objects have.
+	/// An object with component T at a spot of its own inside the parent (or at x, y when given), a
+	/// little in front of its parent. UI widgets get a 2D collider, 3D sprites a collider.
 	/// </summary>
-	public static T Make<T>(string name, Object parent = null, float? x = null, float? y = null, float z = 0) where T : Component
+	public static T Make<T>(string name, Object parent = null, float? x = null, float? y = null, float? z = null) where T : Component
 	{
 		int k = spot++;
-		var go = Obj(name, parent, x ?? 1 + k % 10 * 2, y ?? 1 + k / 10 % 10 * 2, z);
+		var go = Obj(name, parent, x ?? 1 + k % 10 * 2, y ?? 1 + k / 10 % 10 * 2, z ?? (parent != null ? -0.5f : 0));
 		if (typeof(UIWidget).IsAssignableFrom(typeof(T))) go.AddComponent<Collider2D>();
 		else if (typeof(tk2dBaseSprite).IsAssignableFrom(typeof(T))) go.AddComponent<Collider>();
 		return go.AddComponent<T>();
@@ -103,7 +103,7 @@ public static class Scene
 		if (t == typeof(GameObject)) return Obj(name, parent);
 		if (t == typeof(Transform)) return Obj(name, parent).transform;
 		var m = typeof(Scene).GetMethod("Make").MakeGenericMethod(t);
-		return m.Invoke(null, new object[] { name, parent, null, null, 0f });
+		return m.Invoke(null, new object[] { name, parent, null, null, null });
 	}
 
 	/// <summary>Registers the scene's builder and loads it, as Unity loads a scene.</summary>
@@ -165,8 +165,8 @@ public static class Scene
 			foreach (var u in itemUps ?? new string[0]) Big(Make<tk2dSprite>("Item_" + u, gimmicItem.transform));
 			for (int i = 1; i <= 5; i++)
 			{
-				Make<tk2dSprite>("UseItemBox" + i, null, -20 + 3 * i, -20, 0.5f);
-				Make<tk2dSprite>("UseItem" + i, null, -20 + 3 * i, -20).GetComponent<Renderer>().enabled = false;
+				Make<tk2dSprite>("UseItemBox" + i, null, -20 + 3 * i, -20, -2.5f);
+				Make<tk2dSprite>("UseItem" + i, null, -20 + 3 * i, -20, -3).GetComponent<Renderer>().enabled = false;
 			}
 
 			// Buttons and the dialogue window (2D UI, above the rooms).
@@ -178,6 +178,7 @@ public static class Scene
 			btn.menu = Obj("Menu", ui2);
 			Make<UISprite>("MenuClose", btn.menu.transform);
 			btn.menuCollider = Make<tk2dSprite>("MenuCollider", null, -30, -40).gameObject;
+			btn.wordsCollider = Make<tk2dSprite>("WordsCollider", null, -30, -60).gameObject;
 			btn.defenceCollier = Cover<tk2dSprite>("DefenceCollider");
 			btn.uIDefenceCollider = Cover<UISprite>("UIDefenceCollider");
 			serif.words = Obj("Words", ui2);
@@ -189,6 +190,7 @@ public static class Scene
 			Set(ui, "hintObj", GameObject.Find("Hint").AddComponent<AdWebViewMenu>());
 			Set(ui, "mapShowBtn", Make<tk2dSprite>("MapShowBtn", null, -30, -50));
 			Set(ui, "clearBtns", Obj("ClearBtns", ui2).AddComponent<UIPanel>());
+			ui.ClearBtns.gameObject.SetActive(false);
 			Set(ui, "collectionAnnouns", Obj("CollectionAnnouns", ui2).AddComponent<SpriteRenderer>());
 			ui.CollectionAnnouns.gameObject.AddComponent<Animation>();
 			build?.Invoke();
@@ -196,7 +198,7 @@ public static class Scene
 		Engine.Run(2f);
 	}
 
-	static void Big(Component c) { c.GetComponent<Collider>().size = new Vector3(1e4f, 1e4f, 1); }
+	static void Big(Component c) { c.GetComponent<Collider>().size = new Vector3(1000, 1000, 1); }
 
 	/// <summary>Taps "WordsAdbance" while it is shown, at most max times.</summary>
 	public static int Advance(int max = 60)

@@ -174,7 +174,7 @@ public static class Scene
 			btn.btn = new[] { "BtnLeft", "BtnRight", "BtnClose", "BtnReturn", "BtnClose2" }.Select(s => Make<UISprite>(s, ui2.transform)).ToArray();
 			btn.wordsClose = Make<UISprite>("WordsClose", ui2.transform);
 			btn.wordsAdbance = Make<UISprite>("WordsAdbance", ui2.transform);
-			btn.btnMenu = Make<tk2dSprite>("BtnMenu", null, -30, -30);
+			btn.btnMenu = Make<tk2dSprite>("BtnMenu", null, -30, -30, -3);
 			btn.menu = Obj("Menu", ui2);
 			Make<UISprite>("MenuClose", btn.menu.transform);
 			btn.menuCollider = Make<tk2dSprite>("MenuCollider", null, -30, -40).gameObject;
@@ -188,7 +188,7 @@ public static class Scene
 			Set(ui, "inActivs", new[] { Obj("Hint", ui2), Obj("Joint", ui2) });
 			Set(ui, "hint", GameObject.Find("Hint"));
 			Set(ui, "hintObj", GameObject.Find("Hint").AddComponent<AdWebViewMenu>());
-			Set(ui, "mapShowBtn", Make<tk2dSprite>("MapShowBtn", null, -30, -50));
+			Set(ui, "mapShowBtn", Make<tk2dSprite>("MapShowBtn", null, -30, -50, -3));
 			Set(ui, "clearBtns", Obj("ClearBtns", ui2).AddComponent<UIPanel>());
 			ui.ClearBtns.gameObject.SetActive(false);
 			Set(ui, "collectionAnnouns", Obj("CollectionAnnouns", ui2).AddComponent<SpriteRenderer>());

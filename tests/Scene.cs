@@ -1,4 +1,3 @@
-// TEMPORARY NOTE FOR HELPERS (h-st1 and all): read /tmp/common.md first: it is the part of your task text that was left out (how to build in a private copy, file ownership, requests to the lead).
 // The host's part for the tests: builds scenes as Unity's scene files would hold them (scenes are not
 // written as files), loads the data assets, runs frames and taps through PlayerAction's hit test.
 using System.Reflection;
@@ -207,4 +206,79 @@ public static class Scene
 		for (; n < max && GameObject.Find("WordsAdbance") != null; n++) { Tap("WordsAdbance"); Engine.Run(0.5f); }
 		return n;
 	}
+}
+
+// ---- playing a stage ----
+
+/// <summary>A stage's own objects on the stage scene, and a player's moves and views on it (shared by the stage tests).</summary>
+public static class Player
+{
+	/// <summary>A fresh start of the app on stage n, with the stage's own objects from build.</summary>
+	public static void Begin(int n, Action build, string[] ups = null, string[] itemUps = null)
+	{
+		Scene.New();
+		Scene.Stage(n, build, ups, itemUps);
+	}
+
+	/// <summary>A tappable object in a room or close-up (at x, y, z when given; z -1: in front of another at the same spot), showing sprite when given.</summary>
+	public static tk2dSprite Put(string name, Object parent, string sprite = null, float? z = null, float? x = null, float? y = null)
+	{
+		var s = Scene.Make<tk2dSprite>(name, parent, x, y, z);
+		if (sprite != null) s.SetSprite(sprite);
+		return s;
+	}
+	/// <summary>A tappable object in room BGn, showing sprite when given.</summary>
+	public static tk2dSprite Put(string name, int room, string sprite = null) { return Put(name, Scene.Room(room), sprite); }
+	/// <summary>The close-up of an item, "Item_" + item under "GimmicItem".</summary>
+	public static Transform ItemUp(string item) { return GameObject.Find("GimmicItem/Item_" + item).transform; }
+	/// <summary>The object with its collider off.</summary>
+	public static T Off<T>(T c) where T : Component { c.GetComponent<Collider>().enabled = false; return c; }
+	/// <summary>The sprite made fully transparent.</summary>
+	public static tk2dSprite Unseen(tk2dSprite s) { s.color = new Color(1, 1, 1, 0); return s; }
+
+	/// <summary>A field of the stage script.</summary>
+	public static void Set(string field, object value) { Scene.Set(Scene.Game, field, value); }
+	public static T Field<T>(string field) { return Scene.Get<T>(Scene.Game, field); }
+	/// <summary>The sprite shown by a tk2dSprite field of the stage script.</summary>
+	public static string FieldSprite(string field) { return Field<tk2dSprite>(field).GetCurrentSpriteDef().name; }
+
+	/// <summary>A keypad in parent: "TenkeyBtn"+i for each digit of the answer, and "TenkeyOkBtn".</summary>
+	public static void Keypad(Object parent, params int[] answer)
+	{
+		var keys = new tk2dSprite[answer.Length];
+		for (int i = 0; i < keys.Length; i++) keys[i] = Put("TenkeyBtn" + i, parent);
+		Set("tenkeyUpBtn", keys);
+		Set("tnkeyOkBtn", Put("TenkeyOkBtn", parent));
+		Set("tapTenkeyCount", new int[answer.Length]);
+		Set("tenkeyAnswer", answer);
+	}
+
+	/// <summary>A tap on a shown object, then the time a player takes before the next one (zooms block input a moment).</summary>
+	public static void Tap(string name, float wait = 0.5f)
+	{
+		Assert.True(Shown(name), name + " is not shown");
+		Scene.Tap(name);
+		Engine.Run(wait);
+	}
+	/// <summary>The item bar slot ("UseItem"+n) that holds the item.</summary>
+	public static string Slot(string item) { return "UseItem" + (Array.IndexOf(Scene.Items.p_spriteName, item) + 1); }
+	/// <summary>Taps the item's slot and sees the item selected.</summary>
+	public static void Select(string item, float wait = 0.5f)
+	{
+		Tap(Slot(item), wait);
+		Assert.Equal(item, Scene.Items.GetUsingItemName());
+	}
+	/// <summary>One frame with a single touch, in phase, at the spot.</summary>
+	public static void Touch(TouchPhase phase, Vector2 at)
+	{
+		Input.touches.Clear();
+		Input.touches.Add(new Touch { phase = phase, position = at });
+		Engine.Frame();
+	}
+
+	public static bool Shown(string name) { return GameObject.Find(name) != null; }
+	/// <summary>The dialogue window's text.</summary>
+	public static string Text { get { return Scene.Serif.WordsText.text; } }
+	/// <summary>The stage is cleared: the clear buttons are shown.</summary>
+	public static bool Cleared { get { return Scene.UI.ClearBtns.gameObject.activeSelf; } }
 }

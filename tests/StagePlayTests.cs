@@ -1,28 +1,21 @@
 using UnityEngine;
 using NendUnityPlugin.AD;
+using static Player;
 
 /// <summary>Jobs 6-14: the shared stage managers played through stage scenes.</summary>
 public class StagePlayTests
 {
-	static bool On(string name) { return GameObject.Find(name) != null; }
-	static string Text { get { return Scene.Serif.WordsText.text; } }
 	static T Find<T>(string name) { return GameObject.Find(name).GetComponent<T>(); }
 	static string Sprite(string name) { return Find<tk2dSprite>(name).GetCurrentSpriteDef().name; }
-	static bool Shown(string ad) { return Find<NendAdBanner>(ad).IsShown; }
+	static bool AdShown(string ad) { return Find<NendAdBanner>(ad).IsShown; }
 	static void Near(Vector3 want, Vector3 got) { Assert.True((want - got).sqrMagnitude < 1e-4f, want + " != " + got); }
-	static tk2dSprite Thing(string name, Transform parent, string sprite = null, float? z = null)
-	{
-		var s = Scene.Make<tk2dSprite>(name, parent, null, null, z);
-		if (sprite != null) s.SetSprite(sprite);
-		return s;
-	}
 
 	/// <summary>Loads stage n and plays its start conversation through to the closed window.</summary>
 	static void Play(int n, System.Action build = null, string[] ups = null, string[] itemUps = null)
 	{
 		Scene.Stage(n, build, ups, itemUps);
 		Scene.Advance();
-		if (On("WordsClose")) Scene.Tap("WordsClose");
+		if (Shown("WordsClose")) Scene.Tap("WordsClose");
 	}
 
 	[Fact]
@@ -31,8 +24,8 @@ public class StagePlayTests
 		Scene.New();
 		Play(12, () =>
 		{
-			Scene.Set(Scene.Game, "startRoom", 15);
-			Thing("Gimmic_UpFloorMirror", Scene.Room(15));
+			Set("startRoom", 15);
+			Put("Gimmic_UpFloorMirror", 15);
 		}, new[] { "UpFloorMirror" });
 		Assert.Equal(15, Scene.Btn.StateNo);
 		Scene.Tap("Gimmic_UpFloorMirror");
@@ -46,22 +39,22 @@ public class StagePlayTests
 		Scene.Tap("BtnRight");
 		Assert.Equal(16, Scene.Btn.StateNo);
 		Assert.Equal("st12 conversation 1 line 0", Text);
-		Assert.True(On("WordsAdbance"));
+		Assert.True(Shown("WordsAdbance"));
 	}
 
 	[Fact]
 	public void ArrowsReturnAndGoToMoveBetweenRooms()
 	{
 		Scene.New();
-		Play(14, () => Thing("GoToPrisonFloor", Scene.Room(3)));
+		Play(14, () => Put("GoToPrisonFloor", 3));
 		var marks = Scene.Get<UISprite[]>(Scene.UI, "mapMark");
 		var mapShow = GameObject.Find("MapShowBtn");
-		Assert.True(On("BtnReturn"));
-		Assert.False(On("BtnLeft") || On("BtnRight"));
+		Assert.True(Shown("BtnReturn"));
+		Assert.False(Shown("BtnLeft") || Shown("BtnRight"));
 
 		Scene.Tap("BtnReturn");
 		Assert.Equal(1, Session.GetInt("部屋番号", -1));
-		Assert.True(On("BtnLeft") && On("BtnRight") && On("BtnReturn"));
+		Assert.True(Shown("BtnLeft") && Shown("BtnRight") && Shown("BtnReturn"));
 		Scene.Tap("BtnLeft");
 		Assert.Equal(3, Scene.Btn.StateNo);
 		Assert.Equal(Vector3.zero, Scene.Room(3).position);
@@ -69,8 +62,8 @@ public class StagePlayTests
 		Assert.Equal(new Vector3(100, 0, 0), Scene.Room(0).position);
 		Assert.Equal("room_3", Scene.Get<tk2dSprite>(Scene.UI, "locationName").GetCurrentSpriteDef().name);
 		Assert.Equal(new[] { 3 }, Enumerable.Range(0, marks.Length).Where(i => marks[i].gameObject.activeSelf));
-		Assert.False(On("BtnLeft") || On("BtnReturn"));
-		Assert.True(On("BtnRight"));
+		Assert.False(Shown("BtnLeft") || Shown("BtnReturn"));
+		Assert.True(Shown("BtnRight"));
 
 		Scene.Tap("GoToPrisonFloor");
 		Assert.Equal(14, Scene.Btn.StateNo);
@@ -78,7 +71,7 @@ public class StagePlayTests
 		Assert.False(mapShow.GetComponent<Collider>().enabled);
 		Scene.Tap("BtnRight");
 		Assert.Equal(15, Scene.Btn.StateNo);
-		Assert.True(On("BtnLeft") && On("BtnRight"));
+		Assert.True(Shown("BtnLeft") && Shown("BtnRight"));
 	}
 
 	[Fact]
@@ -87,8 +80,8 @@ public class StagePlayTests
 		Scene.New();
 		Play(14, () =>
 		{
-			Thing("Gimmic_UpBox", Scene.Room(0));
-			Thing("Gimmic_UpTenkey", Scene.Up("UpBox"));
+			Put("Gimmic_UpBox", 0);
+			Put("Gimmic_UpTenkey", Scene.Up("UpBox"));
 		}, new[] { "UpBox", "UpTenkey" });
 		var box = Scene.Up("UpBox");
 		var tenkey = Scene.Up("UpTenkey");
@@ -103,19 +96,19 @@ public class StagePlayTests
 		Near(boxAt, box.position);
 		Near(up(tenkeyAt), tenkey.position);
 		Assert.Equal("common short 10", Text);
-		Assert.True(On("BtnClose") && On("Words"));
+		Assert.True(Shown("BtnClose") && Shown("Words"));
 		Engine.Run(0.2f);
 
 		Scene.Tap("BtnClose");
 		Near(up(boxAt), box.position);
 		Near(tenkeyAt, tenkey.position);
-		Assert.True(On("BtnClose"));
+		Assert.True(Shown("BtnClose"));
 		Engine.Run(0.2f);
 		Scene.Tap("BtnClose");
 		Assert.False(Scene.Btn.gimmicUpFlg);
 		Near(boxAt, box.position);
-		Assert.False(On("Words"));
-		Assert.True(On("BtnReturn"));
+		Assert.False(Shown("Words"));
+		Assert.True(Shown("BtnReturn"));
 	}
 
 	[Fact]
@@ -124,13 +117,13 @@ public class StagePlayTests
 		Scene.New();
 		Play(6, () =>
 		{
-			Thing("Item0", Scene.Room(0), "st3_knife");
-			Thing("Item1", Scene.Room(0), "st6_meat_1");
-			for (int i = 2; i <= 6; i++) Thing("Item" + i, Scene.Room(0), "thing" + i);
-			Thing("ItemMeat", GameObject.Find("GimmicItem/Item_st6_meat").transform);
+			Put("Item0", 0, "st3_knife");
+			Put("Item1", 0, "st6_meat_1");
+			for (int i = 2; i <= 6; i++) Put("Item" + i, 0, "thing" + i);
+			Put("ItemMeat", ItemUp("st6_meat"));
 		}, itemUps: new[] { "st3_knife", "st6_meat" });
 		Scene.Tap("Item0");
-		Assert.False(On("Item0"));
+		Assert.False(Shown("Item0"));
 		Assert.Equal("st3_knife", Sprite("UseItem1"));
 		Assert.True(Find<Renderer>("UseItem1").enabled);
 		Assert.Equal(new Vector3(2, 2, 1), Find<tk2dSprite>("UseItem1").scale);
@@ -139,7 +132,7 @@ public class StagePlayTests
 		Scene.Tap("BtnClose2");
 		Scene.Tap("Item1");
 		Assert.Equal("st6_meat_1", Sprite("UseItem2"));
-		Assert.True(Scene.Btn.gimmicItemUpFlg && On("BtnClose2"));
+		Assert.True(Scene.Btn.gimmicItemUpFlg && Shown("BtnClose2"));
 		Engine.Run(0.3f);
 
 		// The mistake: cutting the meat with the knife not selected does nothing.
@@ -173,7 +166,7 @@ public class StagePlayTests
 		for (int i = 2; i <= 6; i++) { Scene.Tap("BtnClose2"); Scene.Tap("Item" + i); Engine.Run(0.3f); }
 		Assert.Equal(new[] { "thing2", "st6_meat_2", "thing3", "thing4", "thing5" }, Scene.Items.p_spriteName);
 		Assert.Equal("thing2", Sprite("UseItem1"));
-		Assert.False(On("Item6"));
+		Assert.False(Shown("Item6"));
 	}
 
 	[Fact]
@@ -191,14 +184,14 @@ public class StagePlayTests
 			Assert.True(plates[1].gameObject.activeSelf);
 			Assert.False(plates[0].gameObject.activeSelf);
 			if (l.Chara == GameTextData.CharaName.Maria) Assert.Equal("face_maria_" + l.Face, Scene.Serif.Face[1].spriteName);
-			Assert.Equal(i < lines.Count - 1, On("WordsAdbance"));
+			Assert.Equal(i < lines.Count - 1, Shown("WordsAdbance"));
 			if (i < lines.Count - 1) { Scene.Tap("WordsAdbance"); Engine.Run(0.3f); }
 		}
 		Assert.Equal("chara_Maria", Scene.Serif.Character[1].spriteName);
-		Assert.True(On("WordsClose"));
+		Assert.True(Shown("WordsClose"));
 		Scene.Tap("WordsClose");
-		Assert.False(On("Words"));
-		Assert.True(On("BtnReturn"));
+		Assert.False(Shown("Words"));
+		Assert.True(Shown("BtnReturn"));
 	}
 
 	[Fact]
@@ -211,31 +204,31 @@ public class StagePlayTests
 		Play(14, () =>
 		{
 			Scene.Make<UISprite>("BtnHint", GameObject.Find("Menu"));
-			Thing("BtnHintClose", GameObject.Find("Hint").transform);
+			Put("BtnHintClose", GameObject.Find("Hint").transform);
 			Scene.Set(Scene.UI, "menuCloseBtn", Find<UISprite>("MenuClose"));
 		});
 		var hint = Scene.Get<AdWebViewMenu>(Scene.UI, "hintObj");
 		Assert.Equal(14, hint.HintStage);
 
 		Scene.Tap("BtnMenu");
-		Assert.True(On("Menu"));
-		Assert.False(On("BtnReturn"));
-		Assert.True(Shown("NendAdRectangle00"));
-		Assert.False(Shown("NendAdBanner00") || Shown("NendAdBanner02"));
+		Assert.True(Shown("Menu"));
+		Assert.False(Shown("BtnReturn"));
+		Assert.True(AdShown("NendAdRectangle00"));
+		Assert.False(AdShown("NendAdBanner00") || AdShown("NendAdBanner02"));
 		Scene.Tap("BtnHint");
-		Assert.True(On("Hint") && hint.IsVisible);
-		Assert.True(Shown("NendAdBanner03"));
+		Assert.True(Shown("Hint") && hint.IsVisible);
+		Assert.True(AdShown("NendAdBanner03"));
 		Assert.False(Find<Collider2D>("MenuClose").enabled);
 		Scene.Tap("BtnHintClose");
-		Assert.False(On("Hint") || hint.IsVisible);
+		Assert.False(Shown("Hint") || hint.IsVisible);
 		Engine.Run(0.3f);
 		Assert.True(Find<Collider2D>("MenuClose").enabled);
 		Scene.Tap("MenuClose");
-		Assert.False(On("Menu"));
-		Assert.False(Shown("NendAdRectangle00"));
-		Assert.True(Shown("NendAdBanner00") && Shown("NendAdBanner02"));
+		Assert.False(Shown("Menu"));
+		Assert.False(AdShown("NendAdRectangle00"));
+		Assert.True(AdShown("NendAdBanner00") && AdShown("NendAdBanner02"));
 		Assert.Single(NendAdInterstitial.Instance.ShownSpots);
-		Assert.True(On("BtnReturn"));
+		Assert.True(Shown("BtnReturn"));
 
 		var map = Scene.Get<UIPanel>(Scene.UI, "map");
 		Scene.Tap("MapShowBtn");
@@ -266,13 +259,12 @@ public class StagePlayTests
 		Scene.New();
 		Play(12, () =>
 		{
-			var game = Scene.Game;
-			Scene.Set(game, "tenkeyNumber", new[] { Thing("Dial0", null, "n_0"), Thing("Dial1", null, "n_9") });
-			Scene.Set(game, "tapTenkeyCount", new[] { 0, 9 });
-			Scene.Set(game, "tenkeyAnswer", new[] { 1, 0 });
-			Thing("TenkeyBtn0", Scene.Room(0));
-			Thing("TenkeyBtn1", Scene.Room(0));
-			Scene.Set(game, "tnkeyOkBtn", Thing("TenkeyOkBtn", Scene.Room(0)));
+			Set("tenkeyNumber", new[] { Put("Dial0", null, "n_0"), Put("Dial1", null, "n_9") });
+			Set("tapTenkeyCount", new[] { 0, 9 });
+			Set("tenkeyAnswer", new[] { 1, 0 });
+			Put("TenkeyBtn0", 0);
+			Put("TenkeyBtn1", 0);
+			Set("tnkeyOkBtn", Put("TenkeyOkBtn", 0));
 		});
 		var before = Text;
 		Scene.Tap("TenkeyBtn0");
@@ -286,9 +278,9 @@ public class StagePlayTests
 
 		Scene.Tap("TenkeyBtn1");
 		Assert.Equal("n_0", Sprite("Dial1"));
-		Assert.False(On("ClearBtns"));
+		Assert.False(Shown("ClearBtns"));
 		Scene.Tap("TenkeyOkBtn");
-		Assert.True(On("ClearBtns"));
+		Assert.True(Shown("ClearBtns"));
 		Assert.False(Find<Collider>("TenkeyOkBtn").enabled);
 	}
 
@@ -299,15 +291,15 @@ public class StagePlayTests
 		PlayerPrefs.SetString("Collection0", "true");
 		Play(14, () =>
 		{
-			Thing("CollectionPicture", Scene.Room(0));
-			Thing("CollectionPen", Scene.Room(0));
+			Put("CollectionPicture", 0);
+			Put("CollectionPen", 0);
 		});
 		var announce = Scene.UI.CollectionAnnouns.GetComponent<Animation>();
 		Scene.Tap("CollectionPicture");
-		Assert.False(On("CollectionPicture"));
+		Assert.False(Shown("CollectionPicture"));
 		Assert.Empty(announce.played);
 		Scene.Tap("CollectionPen");
-		Assert.False(On("CollectionPen"));
+		Assert.False(Shown("CollectionPen"));
 		Assert.Equal("true", PlayerPrefs.GetString("Collection2"));
 		Assert.Single(announce.played);
 	}
@@ -316,31 +308,31 @@ public class StagePlayTests
 	public void ClearSavesPostsShowsTheBreakAndMovesOn()
 	{
 		Scene.New();
-		Play(2, () => Thing("GetArm", Scene.Room(0)));
+		Play(2, () => Put("GetArm", 0));
 		Scene.Tap("GetArm");
-		Assert.True(On("ClearBtns"));
-		Assert.False(On("BtnReturn") || On("Words"));
+		Assert.True(Shown("ClearBtns"));
+		Assert.False(Shown("BtnReturn") || Shown("Words"));
 		Scene.Tap("BtnMenu");
-		Assert.False(On("Menu"));
+		Assert.False(Shown("Menu"));
 
 		Scene.UI.DisableClearBtn();
 		Engine.Frames(2);
-		Assert.False(On("ClearBtns"));
+		Assert.False(Shown("ClearBtns"));
 		Assert.Equal("Clear", PlayerPrefs.GetString("ClearStage2"));
 		var post = Assert.Single(ActTransmission.DataTransmission.Posts)[0];
 		Assert.Equal(("clearstage", 2), (post.key, post.value));
-		Assert.True(On("Joint"));
-		Assert.True(Shown("NendAdRectangle00"));
+		Assert.True(Shown("Joint"));
+		Assert.True(AdShown("NendAdRectangle00"));
 		Scene.UI.Next_Secene();
 		Engine.Frame();
 		Assert.Equal("st3", Application.loadedLevelName);
 
 		Scene.New();
-		Scene.Stage(15, () => { Thing("Item0", null, "st15_a"); Thing("Item1", null, "st15_b"); });
+		Scene.Stage(15, () => { Put("Item0", null, "st15_a"); Put("Item1", null, "st15_b"); });
 		Scene.UI.DisableClearBtn();
 		Engine.Frames(2);
 		Assert.Equal("Clear", PlayerPrefs.GetString("ClearStage15"));
-		Assert.False(On("Joint"));
+		Assert.False(Shown("Joint"));
 		var ui = Scene.UI;
 		ui.Retry_Secene();
 		Engine.Frame();

@@ -1,56 +1,36 @@
 using UnityEngine;
+using static Player;
 using static Play1115;
 
 // Stages 11-15 played from their start: objects built where the handlers look for them, taps through PlayerAction.
 static class Play1115
 {
-	public static tk2dSprite Obj(string name, Object parent, string sprite = null)
-	{
-		var s = Scene.Make<tk2dSprite>(name, parent);
-		if (sprite != null) s.SetSprite(sprite);
-		return s;
-	}
-	public static tk2dSprite Off(tk2dSprite s) { s.GetComponent<Collider>().enabled = false; return s; }
-	public static tk2dSprite Unseen(tk2dSprite s) { s.color = new Color(1, 1, 1, 0); return s; }
-	public static void Tap(string name) { Scene.Tap(name); Engine.Run(0.5f); }
-	public static void Tap(string name, int times) { for (int i = 0; i < times; i++) Tap(name); }
-	public static void Select(string item) { Tap("UseItem" + (System.Array.IndexOf(Scene.Items.p_spriteName, item) + 1)); }
-	public static void Tenkey(Object up, int[] answer)
-	{
-		var g = Scene.Game;
-		Scene.Set(g, "tenkeyUpBtn", new[] { Obj("TenkeyBtn0", up), Obj("TenkeyBtn1", up) });
-		Scene.Set(g, "tnkeyOkBtn", Obj("TenkeyOkBtn", up));
-		Scene.Set(g, "tapTenkeyCount", new int[2]);
-		Scene.Set(g, "tenkeyAnswer", answer);
-	}
-	public static string Text { get { return Scene.Serif.WordsText.text; } }
-	public static bool Cleared { get { return Scene.UI.ClearBtns.gameObject.activeSelf; } }
+	/// <summary>The same tap, times in a row.</summary>
+	public static void TapTimes(string name, int times) { for (int i = 0; i < times; i++) Tap(name); }
 }
 
 public class Stage11Tests
 {
 	static void Start()
 	{
-		Scene.New();
-		Scene.Stage(11, () =>
+		Begin(11, () =>
 		{
-			var g = Scene.Game;
 			var room = Scene.Room(0);
 			Transform left = Scene.Up("UpLeftPipeUp"), right = Scene.Up("UpRightPipeUp");
-			Obj("GetCoin", room);
-			Obj("Item0", room, "st11_coin_up");
-			Obj("Item1", room, "st11_pipe");
-			Obj("Gimmic_UpLeftPipeUp", room);
-			Obj("Gimmic_UpRightPipeUp", room);
-			Obj("PrisonLeftDoor", room).gameObject.AddComponent<Animation>();
-			Obj("Nail0", left);
-			Obj("Nail1", right);
-			Scene.Set(g, "upSidePipe", new[] { Obj("SidePipe0", left), Obj("SidePipe1", right) });
-			Scene.Set(g, "pipeBase", Obj("PipeBase", Scene.Up("UpPipeBase")));
-			Scene.Set(g, "bgPipeBase", Obj("BgPipeBase", room));
+			Put("GetCoin", room);
+			Put("Item0", room, "st11_coin_up");
+			Put("Item1", room, "st11_pipe");
+			Put("Gimmic_UpLeftPipeUp", room);
+			Put("Gimmic_UpRightPipeUp", room);
+			Put("PrisonLeftDoor", room).gameObject.AddComponent<Animation>();
+			Put("Nail0", left);
+			Put("Nail1", right);
+			Set("upSidePipe", new[] { Put("SidePipe0", left), Put("SidePipe1", right) });
+			Set("pipeBase", Put("PipeBase", Scene.Up("UpPipeBase")));
+			Set("bgPipeBase", Put("BgPipeBase", room));
 			var ill = Scene.Obj("BgIllness", room).AddComponent<SpriteRenderer>();
 			ill.color = new Color(1, 1, 1, 0);
-			Scene.Set(g, "bgIllness", ill);
+			Set("bgIllness", ill);
 		}, new[] { "UpLeftPipeUp", "UpRightPipeUp", "UpPipeBase" }, new[] { "st11_coin_up", "st11_pipe" });
 		Scene.Advance();
 	}
@@ -60,12 +40,12 @@ public class Stage11Tests
 	{
 		Start();
 		Assert.Equal("st11 conversation 0 line 28", Text);
-		Assert.Equal(0, Scene.Get<tk2dSprite>(Scene.Game, "tk2dFade").color.a);
+		Assert.Equal(0, Field<tk2dSprite>("tk2dFade").color.a);
 		Tap("WordsClose");
 
 		Tap("GetCoin");
 		Tap("BtnClose2");
-		Select("st11_coin_up");
+		Tap(Slot("st11_coin_up"));
 		Tap("Gimmic_UpLeftPipeUp");
 		Tap("Nail0");
 		Tap("BtnClose");
@@ -76,8 +56,8 @@ public class Stage11Tests
 		Assert.False(GameObject.Find("SidePipe0"));
 		Tap("BtnClose2");
 
-		Select("st11_pipe");
-		Tap("PrisonLeftDoor", 4);
+		Tap(Slot("st11_pipe"));
+		TapTimes("PrisonLeftDoor", 4);
 		Assert.True(GameObject.Find("PrisonLeftDoor"));
 		Tap("PrisonLeftDoor");
 		Engine.Run(2f);
@@ -106,20 +86,18 @@ public class Stage12Tests
 {
 	static void Start()
 	{
-		Scene.New();
-		Scene.Stage(12, () =>
+		Begin(12, () =>
 		{
-			var g = Scene.Game;
 			var room = Scene.Room(0);
-			Obj("Item0", room, "st12_bottle_yellow");
-			Scene.Set(g, "liquid", Unseen(Obj("Liquid", room)));
-			Obj("Gimmic_UpBook", room);
-			Scene.Set(g, "bookHint", Unseen(Obj("BookHint", Scene.Up("UpBook"))));
-			Scene.Set(g, "bottle", Obj("Bottle", GameObject.Find("GimmicItem/Item_st12_bottle")));
-			Obj("GoToLabo", room);
-			Obj("Gimmic_UpTenkey", room);
-			Scene.Set(g, "bgTenkey", Obj("BgTenkey", room));
-			Tenkey(Scene.Up("UpTenkey"), new[] { 2, 1 });
+			Put("Item0", room, "st12_bottle_yellow");
+			Set("liquid", Unseen(Put("Liquid", room)));
+			Put("Gimmic_UpBook", room);
+			Set("bookHint", Unseen(Put("BookHint", Scene.Up("UpBook"))));
+			Set("bottle", Put("Bottle", ItemUp("st12_bottle")));
+			Put("GoToLabo", room);
+			Put("Gimmic_UpTenkey", room);
+			Set("bgTenkey", Put("BgTenkey", room));
+			Keypad(Scene.Up("UpTenkey"), 2, 1);
 		}, new[] { "UpTenkey", "UpBook" }, new[] { "st12_bottle" });
 		Scene.Advance();
 		Tap("WordsClose");
@@ -131,7 +109,7 @@ public class Stage12Tests
 	public void StartToClear()
 	{
 		Start();
-		Select("st12_bottle_yellow");
+		Tap(Slot("st12_bottle_yellow"));
 		Tap("Liquid");
 		Engine.Run(0.5f);
 		Assert.Equal(1, GameObject.Find("Liquid").GetComponent<tk2dSprite>().color.a);
@@ -140,7 +118,7 @@ public class Stage12Tests
 		Tap("BtnClose2");
 		Tap("Gimmic_UpBook");
 		Assert.Equal("st12 short 0", Text);
-		Select("st12_bottle_pink");
+		Tap(Slot("st12_bottle_pink"));
 		Tap("BookHint");
 		Engine.Run(0.5f);
 		Assert.Equal(1, GameObject.Find("BookHint").GetComponent<tk2dSprite>().color.a);
@@ -158,7 +136,7 @@ public class Stage12Tests
 		Tap("WordsClose");
 
 		Tap("Gimmic_UpTenkey");
-		Tap("TenkeyBtn0", 2);
+		TapTimes("TenkeyBtn0", 2);
 		Tap("TenkeyBtn1");
 		Assert.False(Cleared);
 		Tap("TenkeyOkBtn");
@@ -180,20 +158,18 @@ public class Stage13Tests
 {
 	static void Start()
 	{
-		Scene.New();
-		Scene.Stage(13, () =>
+		Begin(13, () =>
 		{
-			var g = Scene.Game;
 			var room = Scene.Room(0);
 			var box = Scene.Up("UpItemBox");
-			Obj("GetRing", room);
-			Obj("Item0", room, "st13_ring_up");
-			Obj("Item1", room, "st13_jewel");
-			Obj("Item2", room, "st13_harigane");
-			Obj("Gimmic_UpItemBox", room);
-			Obj("Itemst13_ring_up", GameObject.Find("GimmicItem/Item_st13_ring_up"));
-			Scene.Set(g, "dust", Obj("Dust", box));
-			Scene.Set(g, "setJewel", Off(Obj("SetJewel", box)));
+			Put("GetRing", room);
+			Put("Item0", room, "st13_ring_up");
+			Put("Item1", room, "st13_jewel");
+			Put("Item2", room, "st13_harigane");
+			Put("Gimmic_UpItemBox", room);
+			Put("Itemst13_ring_up", ItemUp("st13_ring_up"));
+			Set("dust", Put("Dust", box));
+			Set("setJewel", Off(Put("SetJewel", box)));
 		}, new[] { "UpItemBox" }, new[] { "st13_ring_up", "st13_jewel", "st13_harigane" });
 		Scene.Advance();
 		Tap("WordsClose");
@@ -210,7 +186,7 @@ public class Stage13Tests
 		Assert.Equal(new[] { "st13_harigane", "", "st13_jewel", "", "" }, Scene.Items.p_spriteName);
 		Tap("BtnClose2");
 
-		Select("st13_harigane");
+		Tap(Slot("st13_harigane"));
 		Tap("Gimmic_UpItemBox");
 		Assert.Equal("st13 conversation 1 line 0", Text);
 		Scene.Advance();
@@ -218,7 +194,7 @@ public class Stage13Tests
 		Tap("Dust");
 		Assert.False(GameObject.Find("Dust"));
 		Assert.Equal("", Scene.Items.p_spriteName[0]);
-		Select("st13_jewel");
+		Tap(Slot("st13_jewel"));
 		Assert.False(Cleared);
 		Tap("SetJewel");
 		Assert.True(Cleared);
@@ -240,23 +216,21 @@ public class Stage14Tests
 {
 	static void Start()
 	{
-		Scene.New();
-		Scene.Stage(14, () =>
+		Begin(14, () =>
 		{
-			var g = Scene.Game;
 			var room = Scene.Room(0);
-			var jewel = Obj("GetJewel", room);
+			var jewel = Put("GetJewel", room);
 			jewel.gameObject.SetActive(false);
-			Scene.Set(g, "jewel", jewel);
-			Scene.Set(g, "hexaBox", Off(Obj("HexaBox", room)));
-			Scene.Set(g, "bgHexaBox", Obj("BgHexaBox", room));
-			Obj("GetCross", room);
-			Obj("Item0", room, "st14_nuno_up");
-			Obj("Item1", room, "st14_jewel");
-			Obj("SetJewel", room);
-			Obj("Gimmic_UpTenkey", room);
-			Scene.Set(g, "bgTenkey", Obj("BgTenkey", room));
-			Tenkey(Scene.Up("UpTenkey"), new[] { 3, 0 });
+			Set("jewel", jewel);
+			Set("hexaBox", Off(Put("HexaBox", room)));
+			Set("bgHexaBox", Put("BgHexaBox", room));
+			Put("GetCross", room);
+			Put("Item0", room, "st14_nuno_up");
+			Put("Item1", room, "st14_jewel");
+			Put("SetJewel", room);
+			Put("Gimmic_UpTenkey", room);
+			Set("bgTenkey", Put("BgTenkey", room));
+			Keypad(Scene.Up("UpTenkey"), 3, 0);
 		}, new[] { "UpTenkey" }, new[] { "st14_nuno_up", "st14_jewel" });
 		Assert.Equal("st14 conversation 0 line 0", Text);
 		Assert.False(GameObject.Find("WordsAdbance"));
@@ -268,7 +242,7 @@ public class Stage14Tests
 	public void StartToClear()
 	{
 		Start();
-		Tap("TenkeyBtn0", 3);
+		TapTimes("TenkeyBtn0", 3);
 		Tap("TenkeyOkBtn");
 		Assert.Equal("common short 9", Text);
 		Assert.False(GameObject.Find("BgTenkey"));
@@ -280,7 +254,7 @@ public class Stage14Tests
 		Tap("GetJewel");
 		Assert.Equal(new[] { "st14_nuno_up", "st14_jewel", "", "", "" }, Scene.Items.p_spriteName);
 		Tap("BtnClose2");
-		Select("st14_jewel");
+		Tap(Slot("st14_jewel"));
 		Tap("SetJewel");
 		Assert.True(Cleared);
 	}
@@ -289,7 +263,7 @@ public class Stage14Tests
 	public void WrongCodeKeepsTheBoxShut()
 	{
 		Start();
-		Tap("TenkeyBtn0", 2);
+		TapTimes("TenkeyBtn0", 2);
 		Scene.Tap("TenkeyOkBtn");
 		Assert.Equal("common short 11", Text);
 		Engine.Run(1f);
@@ -303,37 +277,35 @@ public class Stage15Tests
 {
 	static void Start()
 	{
-		Scene.New();
-		Scene.Stage(15, () =>
+		Begin(15, () =>
 		{
-			var g = Scene.Game;
 			Transform entrance = Scene.Room(0), prison = Scene.Room(13), master = Scene.Room(11);
-			Obj("Item0", prison, "st15_rouya_key");
-			Obj("Item1", prison, "st15_underground_key");
-			Obj("DoorKey", prison);
-			Scene.Set(g, "prisonDoor", Off(Obj("PrisonRightDoor", prison)));
-			Obj("StepTopKey", Scene.Room(9));
-			Scene.Set(g, "stepTopDoorCollider", Obj("StepTopDoor", Scene.Room(9)));
-			Obj("Gimmic_UpTenkey", master);
-			Tenkey(Scene.Up("UpTenkey"), new[] { 1, 2 });
-			Scene.Set(g, "masterRoomShelf", Off(Obj("Gimmic_UpMasterRoomShelf", master)));
-			Obj("Item2", Scene.Up("UpMasterRoomShelf"), "st15_scissors");
-			Obj("Cut", Scene.Room(5));
-			Obj("Item3", Scene.Room(5), "st10_key_2");
-			Obj("EntranceKey", entrance);
-			Scene.Set(g, "bgDoor", Obj("BgDoor", entrance));
+			Put("Item0", prison, "st15_rouya_key");
+			Put("Item1", prison, "st15_underground_key");
+			Put("DoorKey", prison);
+			Set("prisonDoor", Off(Put("PrisonRightDoor", prison)));
+			Put("StepTopKey", 9);
+			Set("stepTopDoorCollider", Put("StepTopDoor", 9));
+			Put("Gimmic_UpTenkey", master);
+			Keypad(Scene.Up("UpTenkey"), 1, 2);
+			Set("masterRoomShelf", Off(Put("Gimmic_UpMasterRoomShelf", master)));
+			Put("Item2", Scene.Up("UpMasterRoomShelf"), "st15_scissors");
+			Put("Cut", 5);
+			Put("Item3", 5, "st10_key_2");
+			Put("EntranceKey", entrance);
+			Set("bgDoor", Put("BgDoor", entrance));
 			var fire = Scene.Obj("Fire", entrance);
 			fire.SetActive(false);
-			Scene.Set(g, "fire", fire);
+			Set("fire", fire);
 			var burn = new SpriteRenderer[3];
 			for (int i = 0; i < 3; i++)
 			{
 				burn[i] = Scene.Obj("BurnBg" + i, entrance).AddComponent<SpriteRenderer>();
 				burn[i].gameObject.SetActive(false);
 			}
-			Obj("BurnEntranceCloseDoor", burn[0]);
-			Obj("BurnEntranceOpenDoor", burn[1]);
-			Scene.Set(g, "burnBg", burn);
+			Put("BurnEntranceCloseDoor", burn[0]);
+			Put("BurnEntranceOpenDoor", burn[1]);
+			Set("burnBg", burn);
 		}, new[] { "UpTenkey", "UpMasterRoomShelf" }, new[] { "st15_rouya_key", "st15_underground_key", "st15_scissors", "st10_key_2" });
 		Scene.Advance();
 		Assert.Equal("st15 conversation 0 line 3", Text);
@@ -348,7 +320,7 @@ public class Stage15Tests
 		Scene.Advance();
 		Assert.Equal("st15 conversation 3 line 2", Text);
 		Tap("WordsClose");
-		Select("st10_key_2");
+		Tap(Slot("st10_key_2"));
 		Tap("EntranceKey");
 		Tap("WordsClose");
 		if (find) { Tap("BtnLeft"); Tap("BtnReturn"); Tap("BtnRight"); }
@@ -362,7 +334,7 @@ public class Stage15Tests
 	public void StartToHappyEnd()
 	{
 		Start();
-		Select("st15_rouya_key");
+		Tap(Slot("st15_rouya_key"));
 		Tap("DoorKey");
 		Assert.False(GameObject.Find("DoorKey"));
 		Tap("WordsClose");
@@ -375,7 +347,7 @@ public class Stage15Tests
 		Assert.Equal(100, AudioController.GetCategoryVolume("BGM"));
 		Tap("WordsClose");
 
-		Select("st15_underground_key");
+		Tap(Slot("st15_underground_key"));
 		Tap("StepTopKey");
 		Engine.Run(2f);
 		Assert.Equal(7, Scene.Btn.StateNo);
@@ -385,14 +357,14 @@ public class Stage15Tests
 
 		Tap("Gimmic_UpTenkey");
 		Tap("TenkeyBtn0");
-		Tap("TenkeyBtn1", 2);
+		TapTimes("TenkeyBtn1", 2);
 		Tap("TenkeyOkBtn");
 		Tap("BtnClose");
 		Tap("Gimmic_UpMasterRoomShelf");
 		Tap("Item2");
 		Tap("BtnClose2");
 		Tap("WordsClose");
-		Select("st15_scissors");
+		Tap(Slot("st15_scissors"));
 		Tap("Cut");
 		Assert.Equal("st15_pain_2", GameObject.Find("Cut").GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
 
@@ -434,7 +406,7 @@ public class Stage15Tests
 	public void StepTopKeyOnlyHintsBeforeTheFindEvent()
 	{
 		Start();
-		Select("st15_underground_key");
+		Tap(Slot("st15_underground_key"));
 		Scene.Tap("StepTopKey");
 		Assert.Equal("st15 short 4", Text);
 		Engine.Run(1.5f);

@@ -1,24 +1,13 @@
 // Stages 1-5 played from their start to their clear through PlayerAction's taps and swipes.
 using UnityEngine;
-using static Play15;
+using static Player;
 
-/// <summary>A stage's own objects on the shared stage scene, and a player's moves.</summary>
-static class Play15
+/// <summary>
+/// Stages 1-5's own moves. The test classes derive from it so that its Tap (0.3 s, and only what
+/// the player sees) comes before Player's.
+/// </summary>
+public abstract class Play15
 {
-	public static void Begin(int n, Action build, string[] ups = null, string[] itemUps = null)
-	{
-		Scene.New();
-		Scene.Stage(n, build, ups, itemUps);
-	}
-
-	/// <summary>A stage object in room r, or in a close-up (parent), showing sprite when given.</summary>
-	public static tk2dSprite Put(string name, int r, string sprite = null) { return Put(name, Scene.Room(r), sprite); }
-	public static tk2dSprite Put(string name, Transform parent, string sprite = null)
-	{
-		var s = Scene.Make<tk2dSprite>(name, parent);
-		if (sprite != null) s.SetSprite(sprite);
-		return s;
-	}
 	/// <summary>A wide swipe target, clear of the other objects.</summary>
 	public static tk2dSprite Wide(string name, Transform parent)
 	{
@@ -33,8 +22,6 @@ static class Play15
 		return Scene.Make<tk2dSprite>(name, front.transform.parent, p.x, p.y, p.z + 0.1f);
 	}
 	public static UISprite Ui(string name, string parent = "UIRoot") { return Scene.Make<UISprite>(name, GameObject.Find(parent).transform); }
-	public static T Field<T>(string f) { return Scene.Get<T>(Scene.Game, f); }
-	public static void Set(string f, object v) { Scene.Set(Scene.Game, f, v); }
 
 	/// <summary>
 	/// Taps what the player sees: an object in a room only while that room is on screen, one in a
@@ -49,8 +36,7 @@ static class Play15
 			if (p.parent.name == "Gimmic") Assert.Equal(p.name, Scene.Btn.gimmicUpName);
 			if (p.name.StartsWith("BG")) Assert.True(p.position == Vector3.zero, name + " is in a room off screen");
 		}
-		Scene.Tap(go.transform);
-		Engine.Run(wait);
+		Player.Tap(name, wait);
 	}
 
 	/// <summary>Taps ItemN, sees its close-up line, and closes the close-up.</summary>
@@ -62,32 +48,21 @@ static class Play15
 		Tap("BtnClose2");
 	}
 
-	public static void Select(string item)
-	{
-		Tap("UseItem" + (Array.IndexOf(Scene.Items.p_spriteName, item) + 1));
-		Assert.Equal(item, Scene.Items.GetUsingItemName());
-	}
-
-	/// <summary>A swipe from the object's spot: a touch that begins, moves by each step and ends.</summary>
+	/// <summary>A swipe from the object's spot, the mouse following: a touch that begins, moves by each step and ends.</summary>
 	public static void Swipe(string name, params Vector2[] steps)
 	{
 		var at = (Vector2)GameObject.Find(name).transform.position;
-		Touch(TouchPhase.Began, at);
-		foreach (var d in steps) Touch(TouchPhase.Moved, at + d);
-		Touch(TouchPhase.Ended, at + steps[steps.Length - 1]);
+		Follow(TouchPhase.Began, at);
+		foreach (var d in steps) Follow(TouchPhase.Moved, at + d);
+		Follow(TouchPhase.Ended, at + steps[steps.Length - 1]);
 		Input.touches.Clear();
 		Engine.Run(0.3f);
 	}
-	static void Touch(TouchPhase ph, Vector2 at)
+	static void Follow(TouchPhase phase, Vector2 at)
 	{
-		Input.touches.Clear();
-		Input.touches.Add(new Touch { phase = ph, position = at });
-		Input.mousePosition = new Vector3(at.x, at.y, 0);
-		Engine.Frame();
+		Input.mousePosition = at;
+		Touch(phase, at);
 	}
-
-	public static string Text { get { return Scene.Serif.WordsText.text; } }
-	public static bool Shown(string name) { return GameObject.Find(name) != null; }
 
 	/// <summary>Advances a conversation from its first line to its last.</summary>
 	public static void Talk(string st, int conv, int lines)
@@ -102,7 +77,7 @@ static class Play15
 	/// <summary>StageClear: clear buttons on, every tap blocked; their close saves ClearStage{n}=Clear.</summary>
 	public static void Cleared(int n)
 	{
-		Assert.True(Scene.UI.ClearBtns.gameObject.activeSelf);
+		Assert.True(Player.Cleared);
 		Assert.True(Scene.Btn.defenceCollier.GetComponent<Collider>().enabled);
 		Assert.Equal("", PlayerPrefs.GetString("ClearStage" + n, ""));
 		Scene.UI.DisableClearBtn();
@@ -111,10 +86,10 @@ static class Play15
 		Assert.Contains(ActTransmission.DataTransmission.Posts, d => d[0].key == "clearstage" && d[0].value == n);
 		Assert.True(Shown("Joint"));
 	}
-	public static void NotCleared() { Assert.False(Scene.UI.ClearBtns.gameObject.activeSelf); }
+	public static void NotCleared() { Assert.False(Player.Cleared); }
 }
 
-public class Stage1Tests
+public class Stage1Tests : Play15
 {
 	static void Build()
 	{
@@ -144,14 +119,14 @@ public class Stage1Tests
 		Tap("LockedLibrary");
 		Assert.Equal("common short 1", Text);
 		NotCleared();
-		Select("st1_key");
+		Select("st1_key", 0.3f);
 		Tap("LockedLibrary");
 		Assert.False(Scene.Items.isHaveItem("st1_key"));
 		Cleared(1);
 	}
 }
 
-public class Stage2Tests
+public class Stage2Tests : Play15
 {
 	[Fact]
 	public void SwipedMatGivesTheHandleThatOpensTheShelf()
@@ -183,7 +158,7 @@ public class Stage2Tests
 		Swipe("Step", new Vector2(0, 10));
 		Assert.False(Shown("Item0"));
 		Swipe("Step", new Vector2(4, 0), new Vector2(10, 0));
-		Assert.Equal("st2_kaidan_up2", Field<tk2dSprite>("upMat").GetCurrentSpriteDef().name);
+		Assert.Equal("st2_kaidan_up2", FieldSprite("upMat"));
 		Pick(0, "st2_handle", "st2 short 2");
 		// Back in the stair close-up with its line; closing the line closes the close-up.
 		Assert.Equal("st2 short 0", Text);
@@ -198,7 +173,7 @@ public class Stage2Tests
 		Tap("SetHandle");
 		Assert.True(Scene.Items.isHaveItem("st2_handle") && Shown("SetHandle"));
 		Assert.False(Field<tk2dSprite>("shelfDoor").GetComponent<Collider>().enabled);
-		Select("st2_handle");
+		Select("st2_handle", 0.3f);
 		Tap("SetHandle");
 		Assert.Equal("取手を取り付けた", Text);
 		Assert.False(Shown("SetHandle") || Scene.Items.isHaveItem("st2_handle"));
@@ -210,7 +185,7 @@ public class Stage2Tests
 	}
 }
 
-public class Stage3Tests
+public class Stage3Tests : Play15
 {
 	[Fact]
 	public void KeyKnifeCakeAndClockGiveTheLeg()
@@ -246,7 +221,7 @@ public class Stage3Tests
 		Tap("LockedKitchen");
 		Assert.Equal("common short 1", Text);
 		Assert.True(Shown("LockedKitchen"));
-		Select("st3_key");
+		Select("st3_key", 0.3f);
 		Tap("LockedKitchen");
 		Assert.Equal("common short 9", Text);
 		Assert.False(Shown("LockedKitchen") || Scene.Items.isHaveItem("st3_key"));
@@ -257,10 +232,10 @@ public class Stage3Tests
 		Tap("BtnClose2");
 		Tap("Gimmic_UpCake");
 		Assert.Equal("st3 short 2", Text);
-		Select("st3_knife");
+		Select("st3_knife", 0.3f);
 		Tap("Cake");
 		Assert.Equal("st3 short 5", Text);
-		Assert.Equal("st3_cake_2", Field<tk2dSprite>("bgCake").GetCurrentSpriteDef().name);
+		Assert.Equal("st3_cake_2", FieldSprite("bgCake"));
 		Tap("BtnClose");
 
 		Tap("BtnReturn");
@@ -279,7 +254,7 @@ public class Stage3Tests
 	}
 }
 
-public class Stage4Tests
+public class Stage4Tests : Play15
 {
 	static void Build()
 	{
@@ -332,9 +307,9 @@ public class Stage4Tests
 		Tap("GetKey", 4f);
 		Assert.Equal("st4 short 1", Text);
 		NotCleared();
-		Select("st4_ring");
+		Select("st4_ring", 0.3f);
 		Tap("GetKey", 3f);
-		Assert.Equal("st4_trouble", Field<tk2dSprite>("mirrorDevil").GetCurrentSpriteDef().name);
+		Assert.Equal("st4_trouble", FieldSprite("mirrorDevil"));
 		Cleared(4);
 	}
 
@@ -357,7 +332,7 @@ public class Stage4Tests
 	}
 }
 
-public class Stage5Tests
+public class Stage5Tests : Play15
 {
 	[Fact]
 	public void WipedWindowGivesTheCodeThenTheKeyForVolg()
@@ -366,9 +341,7 @@ public class Stage5Tests
 		{
 			Set("judgeRange", 5f);
 			Set("dirt", Wide("Dirt1", Scene.Room(0)));
-			var mark = Put("HintMark", 17);
-			mark.color = new Color(1, 1, 1, 0);
-			Set("hintMark", mark);
+			Set("hintMark", Unseen(Put("HintMark", 17)));
 			Put("Character_Forumeed", 0);
 			Set("tenkeySS", Put("Gimmic_UpTenkey", 0, null));
 			var pad = Scene.Up("UpTenkey");
@@ -426,7 +399,7 @@ public class Stage5Tests
 		Assert.Equal("st5 conversation 3 line 0", Text);
 		NotCleared();
 		Tap("WordsClose");
-		Select("st5_key");
+		Select("st5_key", 0.3f);
 		Tap("Character_Volg");
 		Cleared(5);
 	}

@@ -14,10 +14,9 @@ namespace ActTransmission
 
 	public static class DataTransmission
 	{
-		public static bool HashSet;
 		/// <summary>Every log posted: one entry per call, with its data (none for the plain start log).</summary>
 		public static readonly List<PostData[]> Posts = new List<PostData[]>();
-		public static void SetHash() { HashSet = true; }
+		public static void SetHash() { }
 		public static IEnumerator LogToServer(bool flag = true, params PostData[] data)
 		{
 			Posts.Add(data);

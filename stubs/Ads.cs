@@ -248,7 +248,7 @@ public class AdWebViewMenu : MonoBehaviour
 
 /// <summary>
 /// Marker in the scene where an icon or rectangle ad is laid out. Each BaseObj holds the world
-/// bounds of one slot; the host fills BaseObjList. Pointinit records the camera it was given.
+/// bounds of one slot; the host fills BaseObjList.
 /// </summary>
 public class AdSpriteBase : MonoBehaviour
 {
@@ -258,11 +258,10 @@ public class AdSpriteBase : MonoBehaviour
     }
 
     public string basetag;
-    public Camera PointCamera;
     readonly List<BaseObj> baseObjList = new List<BaseObj>();
     public List<BaseObj> BaseObjList { get { return baseObjList; } }
 
-    public void Pointinit(Camera camera) { PointCamera = camera; }
+    public void Pointinit(Camera camera) { }
 }
 
 /// <summary>GoodAd interstitial: counts inits and shows.</summary>

@@ -6,8 +6,6 @@ public class AudioController : MonoBehaviour
 {
     /// <summary>Every effect id passed to Play, in order.</summary>
     public static readonly List<string> Played = new List<string>();
-    /// <summary>Every music id passed to PlayMusic, in order.</summary>
-    public static readonly List<string> MusicHistory = new List<string>();
     /// <summary>The music now playing (last PlayMusic), or null.</summary>
     public static string Music;
 
@@ -21,7 +19,6 @@ public class AudioController : MonoBehaviour
     public static void PlayMusic(string audioID)
     {
         Music = audioID;
-        MusicHistory.Add(audioID);
     }
 
     /// <summary>Volume of a category; 1 until set.</summary>
@@ -39,7 +36,6 @@ public class AudioController : MonoBehaviour
     public static void Reset()
     {
         Played.Clear();
-        MusicHistory.Clear();
         Music = null;
         categoryVolumes.Clear();
     }

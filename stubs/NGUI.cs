@@ -42,12 +42,8 @@ public class UIPanel : UIRect
 /// <summary>Scroll view: Scroll(amount) moves the view's local position in x by the amount.</summary>
 public class UIScrollView : MonoBehaviour
 {
-    /// <summary>Every amount passed to Scroll, in order (for a test host).</summary>
-    public readonly List<float> Scrolled = new List<float>();
-
     public void Scroll(float delta)
     {
-        Scrolled.Add(delta);
         Vector3 p = transform.localPosition;
         transform.localPosition = new Vector3(p.x + delta, p.y, p.z);
     }

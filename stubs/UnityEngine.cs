@@ -334,17 +334,8 @@ namespace UnityEngine
 	/// <summary>A plain camera: screen and world coordinates are the same.</summary>
 	public class Camera : Behaviour
 	{
-		static Camera fallback;
-		public static Camera main
-		{
-			get
-			{
-				var found = FindObjectOfType<Camera>();
-				if (found) return found;
-				if (!fallback) fallback = new GameObject("Main Camera").AddComponent<Camera>();
-				return fallback;
-			}
-		}
+		/// <summary>The first camera the scene holds, or null when it holds none.</summary>
+		public static Camera main { get { return FindObjectOfType<Camera>(); } }
 		public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
 		public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
 		public Ray ScreenPointToRay(Vector3 pos) { return new Ray(new Vector3(pos.x, pos.y, float.NegativeInfinity), Vector3.forward); }
@@ -394,17 +385,20 @@ namespace UnityEngine
 		public bool Play(string animation) { played.Add(animation); return true; }
 	}
 
-	public class AudioClip : Object { }
-	/// <summary>No sound device: a clip "plays" until Stop.</summary>
+	/// <summary>A clip's length in seconds: a plain default, set by the host where it makes clips.</summary>
+	public class AudioClip : Object { public float length { get; set; } = 1; }
+	/// <summary>No sound device: a clip "plays" for its length, or until Stop when the source loops.</summary>
 	public class AudioSource : Behaviour
 	{
+		bool playing;
+		float playedAt;
 		public bool loop { get; set; }
 		public float volume { get; set; } = 1;
 		public AudioClip clip { get; set; }
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = clip != null; }
-		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
+		public bool isPlaying { get { return playing && (loop || Time.time < playedAt + clip.length); } }
+		public void Play() { playing = clip != null; playedAt = Time.time; }
+		public void Stop() { playing = false; }
+		public void Pause() { playing = false; }
 	}
 
 	public static class PlayerPrefs

@@ -106,7 +106,11 @@ public class HelperTests
 	public void ToolBarMovesToTheTopEdgeOnAwake()
 	{
 		Scene.New();
-		Scene.Load("Title", () => Scene.Obj("ToolBar", null, 5, 3, 2).AddComponent<ToolBarManager>());
+		Scene.Load("Title", () =>
+		{
+			Scene.Obj("Main Camera").AddComponent<Camera>();
+			Scene.Obj("ToolBar", null, 5, 3, 2).AddComponent<ToolBarManager>();
+		});
 		Assert.Equal(new Vector3(5, Screen.height, 2), GameObject.Find("ToolBar").transform.position);
 	}
 }

@@ -5,18 +5,18 @@ public class SoundTests
 	static T Entry<T>(string clip, float volume) where T : new()
 	{
 		var e = new T();
-		Scene.Set(e, "clip", new AudioClip { name = clip });
+		Scene.Set(e, "clip", new AudioClip { name = clip, length = 0.5f });
 		Scene.Set(e, "volume", volume);
 		return e;
 	}
 
-	/// <summary>The sound object as a scene holds it: its BGM and SE lists and a pool of two effect sources.</summary>
+	/// <summary>The sound object as a scene holds it: its BGM and SE lists and a pool of three effect sources.</summary>
 	internal static SoundManager Sound(string name = "Sound")
 	{
 		var s = Scene.Obj(name).AddComponent<SoundManager>();
 		Scene.Set(s, "bgm_list", new[] { Entry<BGM>("title", 0.4f), Entry<BGM>("stage", 1) });
-		Scene.Set(s, "se_list", new[] { Entry<SE>("Btn", 0.6f), Entry<SE>("door", 1), Entry<SE>("key", 1) });
-		s.se_source_num = 2;
+		Scene.Set(s, "se_list", new[] { Entry<SE>("Btn", 0.6f), Entry<SE>("door", 1), Entry<SE>("key", 1), Entry<SE>("bell", 1) });
+		s.se_source_num = 3;
 		return s;
 	}
 
@@ -67,22 +67,27 @@ public class SoundTests
 	{
 		var s = Start();
 		var se = Se(s);
+		s.PlayBGM("title");
 		s.PlaySE("Btn");
 		s.PlaySE("door");
-		Assert.Equal(new[] { "Btn", "door" }, se.Select(a => a.clip.name));
-		Assert.Contains("SEName \"key\" Not Found", Log(() => s.PlaySE("key")));
-		Assert.False(s.IsPlaySE("key"));
+		s.PlaySE("key");
+		Assert.Equal(new[] { "Btn", "door", "key" }, se.Select(a => a.clip.name));
+		Assert.Contains("SEName \"bell\" Not Found", Log(() => s.PlaySE("bell")));
+		Assert.False(s.IsPlaySE("bell"));
 		s.StopSE("Btn");
 		s.StopSE("door");
 		Assert.False(s.IsPlaySE("Btn"));
 		s.PlaySE("door");
 		Assert.True(se[1].isPlaying);
 		Assert.Equal("Btn", se[0].clip.name);
+		Engine.Run(0.6f);
+		Assert.False(s.IsPlaySE("key"));
+		s.PlaySE("bell");
+		Assert.Equal("bell", se[0].clip.name);
+		Assert.True(s.IsPlaySE("bell"));
+		Assert.True(Bgm(s).isPlaying);
 		s.StopAllSE();
-		Assert.False(s.IsPlaySE("door"));
-		s.PlaySE("key");
-		Assert.Equal("key", se[0].clip.name);
-		Assert.True(s.IsPlaySE("key"));
+		Assert.False(s.IsPlaySE("bell"));
 	}
 
 	[Fact]

@@ -141,7 +141,7 @@ public class AdManager : Singleton<AdManager>
         }
         else if (RectangleType == AdType.AdRectangleType.WebView)
         {
-            WebViewBannerInit();
+            WebViewRectangleInit();
 
         }
         else if (RectangleType == AdType.AdRectangleType.Imobile)
@@ -895,6 +895,24 @@ public class AdManager : Singleton<AdManager>
 
     private void WebViewRectangleInit()
     {
+        //設定がなければ何もしない
+        if (webviewdata.RectangleList.Count > 0)
+        {
+            for (int i = 0; i < webviewdata.RectangleList.Count; i++)
+            {
+                AdSetting.WebView.BannerList data = webviewdata.RectangleList[i];
+                GameObject gameobj = new GameObject();
+                gameobj.name = PublicMethod.StringBuild("WebViewAdRectangle", i.ToString("d2"));
+                gameobj.transform.parent = transform;
+                gameobj.transform.position = Vector3.zero;
+                AdWebViewBanner web = gameobj.AddComponent<AdWebViewBanner>();
+                web.BannerInit(AdCamera, data, WebDpiRatio);
+                if (!webviewrectangle_list.ContainsKey(data.name))
+                {
+                    webviewrectangle_list.Add(data.name, web);
+                }
+            }
+        }
     }
     
 	/// <summary>

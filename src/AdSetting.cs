@@ -71,6 +71,7 @@ public class AdSetting : ScriptableObject
         }
 
         public List<BannerList> BannersList = new List<BannerList>();
+        public List<BannerList> RectangleList = new List<BannerList>();
     }
 
     /// <summary>Apppウォールの設定</summary>

@@ -821,7 +821,7 @@ public class BtnManager : Singleton<BtnManager>
 	/// <summary>
 	/// Any name that contains one of these base names is folded into that shared base name.
 	/// </summary>
-	string ReName( string _name ){
+	public string ReName( string _name ){
 		if (_name.Contains ("st6_meat")) {
 			return "st6_meat";
 		} else if (_name.Contains ("st12_bottle")) {

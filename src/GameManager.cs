@@ -573,9 +573,9 @@ public class GameManager : Singleton<GameManager>
   }
   protected OnUpSerif setModeForGimmic;
   /// <summary>
-  /// Only the first matching name is used. Any name containing "Shelf" but not "Bg" goes to the
-  /// shelf line before the exact-name checks. The OFF mode turns off all close-up lines for the
-  /// stage.
+  /// Only the first matching name is used. Any name containing "Shelf" but not "Bg", other than
+  /// the kitchen and master-room shelves, goes to the floor shelf line before the exact-name
+  /// checks. The OFF mode turns off all close-up lines for the stage.
   /// </summary>
   public void GimmicUpSerifs(string _name)
   {
@@ -584,7 +584,7 @@ public class GameManager : Singleton<GameManager>
 		return;
 	}
 
-    if (_name.Contains("Shelf") && !_name.Contains("Bg"))
+    if (_name.Contains("Shelf") && !_name.Contains("Bg") && !_name.Contains("UpKitchenShelf") && !_name.Contains("UpMasterRoomShelf"))
     {
       FloorShelfSerif(_name);
     }

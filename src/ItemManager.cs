@@ -78,12 +78,13 @@ public class ItemManager : Singleton<ItemManager>
     public void BtnClose2Push(string _itemUpName)
     {
         
-        // If the name is not found this stays 0, so slot 1 is deselected instead.
+        // The close-up name is folded by BtnManager.ReName, so each slot's name is folded the same
+        // way. If the name is not found this stays 0, so slot 1 is deselected instead.
         int nowIndex = 0;
         // 引数で受け取った名前と保存している名前が一緒だったらその場所を覚えとく
         for (int i = 0; i < spriteName.Length;i++)
         {
-            if (spriteName[i] == _itemUpName)
+            if (btnManager.ReName(spriteName[i]) == _itemUpName)
             {
                 nowIndex = i;
                 break;

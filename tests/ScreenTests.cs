@@ -359,7 +359,7 @@ public class EndingTests
 		UISprite adbance = null, edText = null;
 		UI2DSprite[] btns = null;
 		tk2dSprite town = null;
-		Scene.Load("Ending", () =>
+		Scene.Load("ED", () =>
 		{
 			var m = Scene.Obj("Managers");
 			Scene.Set(m.AddComponent<AdManager>(), "setting", Scene.Asset<AdSetting>("AdSetting.json"));
@@ -373,6 +373,7 @@ public class EndingTests
 			town.InVisible();
 		});
 		Engine.Frame();
+		Assert.Equal("ED", Engine.SceneOrder[Application.loadedLevel]);
 		Assert.Equal("ED_ループ", AudioController.Music);
 		Engine.Run(1.6f);
 		for (int k = 1; k <= 4; k++)

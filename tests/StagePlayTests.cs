@@ -82,7 +82,8 @@ public class StagePlayTests
 		{
 			Put("Gimmic_UpBox", 0);
 			Put("Gimmic_UpTenkey", Scene.Up("UpBox"));
-		}, new[] { "UpBox", "UpTenkey" });
+			foreach (var shelf in new[] { "UpKitchenShelf", "UpMasterRoomShelf", "UpLeftShelf1F" }) Put("Gimmic_" + shelf, 0);
+		}, new[] { "UpBox", "UpTenkey", "UpKitchenShelf", "UpMasterRoomShelf", "UpLeftShelf1F" });
 		var box = Scene.Up("UpBox");
 		var tenkey = Scene.Up("UpTenkey");
 		Vector3 boxAt = box.position, tenkeyAt = tenkey.position;
@@ -109,6 +110,19 @@ public class StagePlayTests
 		Near(boxAt, box.position);
 		Assert.False(Shown("Words"));
 		Assert.True(Shown("BtnReturn"));
+
+		// The kitchen and master-room shelves have lines of their own; any other shelf the floor shelf's.
+		foreach (var (shelf, line) in new[] { ("UpKitchenShelf", 5), ("UpMasterRoomShelf", 6) })
+		{
+			Engine.Run(0.2f);
+			Scene.Tap("Gimmic_" + shelf);
+			Assert.Equal("common short " + line, Text);
+			Engine.Run(0.2f);
+			Scene.Tap("BtnClose");
+		}
+		Engine.Run(0.2f);
+		Scene.Tap("Gimmic_UpLeftShelf1F");
+		Assert.Equal("common short 2", Text);
 	}
 
 	[Fact]
@@ -154,6 +168,14 @@ public class StagePlayTests
 		Scene.Tap("UseItem2");
 		Scene.Tap("UseItem2");
 		Engine.Run(0.3f);
+		// BtnClose2 deselects the meat's own slot, though its close-up's name is folded to "st6_meat".
+		Scene.Tap("BtnClose2");
+		Assert.Equal(new[] { "item_box_off", "item_box_off" }, new[] { Sprite("UseItemBox1"), Sprite("UseItemBox2") });
+		Scene.Tap("UseItem2");
+		Assert.Equal("item_box_on", Sprite("UseItemBox2"));
+		Assert.False(Scene.Btn.gimmicItemUpFlg);
+		Scene.Tap("UseItem2");
+		Engine.Run(0.3f);
 		Scene.Tap("UseItem1");
 		Assert.Equal("item_box_on", Sprite("UseItemBox1"));
 		Assert.Equal("item_box_off", Sprite("UseItemBox2"));
@@ -167,6 +189,20 @@ public class StagePlayTests
 		Assert.Equal(new[] { "thing2", "st6_meat_2", "thing3", "thing4", "thing5" }, Scene.Items.p_spriteName);
 		Assert.Equal("thing2", Sprite("UseItem1"));
 		Assert.False(Shown("Item6"));
+	}
+
+	[Fact]
+	public void MenuShowsTheWebViewRectangleInThatMode()
+	{
+		Scene.New();
+		PlayerPrefs.SetString("rectanglemode", "webview");
+		Play(14);
+		var rect = Find<AdWebViewBanner>("WebViewAdRectangle00");
+		Scene.Tap("BtnMenu");
+		Assert.True(rect.IsShown);
+		Engine.Run(0.3f);
+		Scene.Tap("MenuClose");
+		Assert.False(rect.IsShown);
 	}
 
 	[Fact]

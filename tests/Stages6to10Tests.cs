@@ -65,6 +65,8 @@ public class Stage6Tests
 		Assert.Equal("st6_meat_3", FieldSprite("itemMeet"));
 		Tap("BtnClose2");
 		Assert.False(Cleared);
+		// Closing the cooked meat's close-up deselects it; Volg takes it selected.
+		Select("st6_meat_3");
 		Tap("Character_Volg");
 		Assert.True(Cleared);
 	}

@@ -505,6 +505,7 @@ public class AdManager : Singleton<AdManager>
                         AdSpriteBase ad_base = obj.GetComponent<AdSpriteBase>();
                         if (ad_base != null)
                         {
+                            ad_base.Pointinit(AdCamera);
                             List<AdSpriteBase.BaseObj> renders = ad_base.BaseObjList;
                             // Margins are only fitted to the marker for 300x250 rectangles that
                             // have adjustSize set.
@@ -1216,7 +1217,7 @@ public class AdManager : Singleton<AdManager>
     #region ディスプレイ情報取得
     /// <summary>
     /// Runs once per install: after "Dpi" is saved, later launches return early and keep the stored
-    /// ratios, so IsTablet stays false on every launch after the first.
+    /// ratios and tablet flag.
     /// </summary>
     private static void GetDispInfo()
     {
@@ -1224,7 +1225,7 @@ public class AdManager : Singleton<AdManager>
         // branch.
         float dpiRatio = 0.5f;
         float webDpiRatio = 0.5f;
-        IsTablet = false;
+        IsTablet = PlayerPrefs.GetInt("IsTablet", 0) == 1;
         if (PlayerPrefs.HasKey("Dpi"))
         {
             return;
@@ -1317,6 +1318,7 @@ public class AdManager : Singleton<AdManager>
         // case. An unlisted density saves 1.0 for both.
         PlayerPrefs.SetFloat("DpiRatio", dpiRatio);
         PlayerPrefs.SetFloat("WebDpiRatio", webDpiRatio);
+        PlayerPrefs.SetInt("IsTablet", IsTablet ? 1 : 0);
     }
     #endregion
     /// <summary>

@@ -185,7 +185,7 @@ public class BadEndManager : MonoBehaviour {
 		}
 
 		AudioController.Play("OP");
-		StartCoroutine(MyEffect.AlphaFade(logo, 1.5f, 9, null));
+		StartCoroutine(MyEffect.AlphaFade(logo, 1.5f, 0, null));
 		StartCoroutine (MyEffect.AlphaFade (btnFrame, 1.5f, 0f, () => {
 			Application.LoadLevel("Title");
 		}));

@@ -422,7 +422,8 @@ public class ItemManager : Singleton<ItemManager>
             useItemSprite[itemEmpty].scale = new Vector3(scale, scale, 1.0f);
 
             useItemBoxSprite[itemEmpty].SetSprite("item_box_off");
-			btnManager.GimmicItemAction(spriteDef, GameTextData.SoundSwitch.OFF);
+			if(_upMode == ScreenUp.On)
+				btnManager.GimmicItemAction(spriteDef, GameTextData.SoundSwitch.OFF);
         }
 
 

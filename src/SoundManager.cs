@@ -98,7 +98,7 @@ public class SoundManager : Singleton<SoundManager>
 		if (bgm_source.clip != null && bgm_source.clip.name == arg_name && bgm_source.isPlaying)
 			return;
 		foreach(BGM bgm in bgm_list){
-			if(bgm.Clip.name == arg_name) {
+			if(bgm.Clip != null && bgm.Clip.name == arg_name) {
 				bgm_source.Stop();
 				bgm_source.loop = arg_loop;
 				bgm_source.clip = bgm.Clip;
@@ -131,7 +131,7 @@ public class SoundManager : Singleton<SoundManager>
 		foreach (AudioSource source in se_source) {
 			if (!source.isPlaying) {
 				foreach(SE se in se_list){
-					if (se.Clip.name == arg_name)
+					if (se.Clip != null && se.Clip.name == arg_name)
 					{
 						source.clip = se.Clip;
 						source.Play();

@@ -9,7 +9,7 @@ public class AdTests
 		Scene.New();
 		for (int i = 0; i < prefs.Length; i += 2) PlayerPrefs.SetString(prefs[i], prefs[i + 1]);
 		if (dpi != null)
-			AndroidJavaObject.DisplayMetrics = new Dictionary<string, object> { ["densityDpi"] = dpi, ["widthPixels"] = 1080, ["heightPixels"] = 1920, ["xdpi"] = 480f, ["ydpi"] = 480f };
+			AndroidJavaObject.DisplayMetrics = new Dictionary<string, object> { ["densityDpi"] = dpi, ["widthPixels"] = 1600, ["heightPixels"] = 2560, ["xdpi"] = 320f, ["ydpi"] = 320f };
 		Load();
 		return AdManager.Instance;
 	}
@@ -34,7 +34,7 @@ public class AdTests
 	public void NendAdsByDefaultWithTheDensityMeasuredOnce()
 	{
 		var ad = Ads(320);
-		Assert.Equal((0.5f, 2f, 320), (AdManager.DpiRatio, AdManager.WebDpiRatio, PlayerPrefs.GetInt("Dpi", 0)));
+		Assert.Equal((0.5f, 2f, 320, true), (AdManager.DpiRatio, AdManager.WebDpiRatio, PlayerPrefs.GetInt("Dpi", 0), AdManager.IsTablet));
 		ad.BannerShow("上段バナー");
 		Assert.Equal(new[] { false, false, true, false }, Shown("NendAdBanner", 4));
 		ad.BannerShow();
@@ -61,7 +61,7 @@ public class AdTests
 
 		AndroidJavaObject.DisplayMetrics["densityDpi"] = 480;
 		Load();
-		Assert.Equal((0.5f, 2f), (AdManager.DpiRatio, AdManager.WebDpiRatio));
+		Assert.Equal((0.5f, 2f, true), (AdManager.DpiRatio, AdManager.WebDpiRatio, AdManager.IsTablet));
 	}
 
 	[Fact]

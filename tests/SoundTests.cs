@@ -10,12 +10,12 @@ public class SoundTests
 		return e;
 	}
 
-	/// <summary>The sound object as a scene holds it: its BGM and SE lists and a pool of three effect sources.</summary>
+	/// <summary>The sound object as a scene holds it: its BGM and SE lists, each led by an entry with no clip, and a pool of three effect sources.</summary>
 	internal static SoundManager Sound(string name = "Sound")
 	{
 		var s = Scene.Obj(name).AddComponent<SoundManager>();
-		Scene.Set(s, "bgm_list", new[] { Entry<BGM>("title", 0.4f), Entry<BGM>("stage", 1) });
-		Scene.Set(s, "se_list", new[] { Entry<SE>("Btn", 0.6f), Entry<SE>("door", 1), Entry<SE>("key", 1), Entry<SE>("bell", 1) });
+		Scene.Set(s, "bgm_list", new[] { new BGM(), Entry<BGM>("title", 0.4f), Entry<BGM>("stage", 1) });
+		Scene.Set(s, "se_list", new[] { new SE(), Entry<SE>("Btn", 0.6f), Entry<SE>("door", 1), Entry<SE>("key", 1), Entry<SE>("bell", 1) });
 		s.se_source_num = 3;
 		return s;
 	}

@@ -121,7 +121,7 @@ public class AdManager : Singleton<AdManager>
     private void AdInit()
     {
         //バナー
-        if ((int)BannerType == 0)
+        if (BannerType == AdType.AdBannerType.Nend)
         {
             NendBannerInit();
         }
@@ -135,7 +135,7 @@ public class AdManager : Singleton<AdManager>
             ImobileBannerInit();
         }
         //レクタングル
-        if ((int)RectangleType == 0)
+        if (RectangleType == AdType.AdRectangleType.Nend)
         {
             NendRectangleInit();
         }
@@ -168,7 +168,7 @@ public class AdManager : Singleton<AdManager>
         //アイコン広告
         NendIconInit();
         //ウォール
-        if ((int)WallType == 0)
+        if (WallType == AdType.AdWallType.App)
         {
 			ApppInit();
         }else if(WallType == AdType.AdWallType.Imobile)
@@ -292,7 +292,7 @@ public class AdManager : Singleton<AdManager>
     public void BannerShow(string tag = "")
     {
         //nend
-		if ((int)BannerType == 0) 
+		if (BannerType == AdType.AdBannerType.Nend) 
 		{
 			NendBannerShow (tag);
 		} 
@@ -313,7 +313,7 @@ public class AdManager : Singleton<AdManager>
     public void BannerHide(string tag = "")
     {
         //nend
-        if ((int)BannerType == 0)
+        if (BannerType == AdType.AdBannerType.Nend)
         {
             NendBannerHide(tag);
         }
@@ -335,7 +335,7 @@ public class AdManager : Singleton<AdManager>
     public void RectangleShow(string tag = "")
     {
         //nend
-		if ((int)RectangleType == 0) 
+		if (RectangleType == AdType.AdRectangleType.Nend) 
 		{
 			NendRectangleShow(tag);
 		}
@@ -356,7 +356,7 @@ public class AdManager : Singleton<AdManager>
     public void RectangleHide(string tag = "")
     {
         //nend
-		if ((int)RectangleType == 0) 
+		if (RectangleType == AdType.AdRectangleType.Nend) 
 		{
 			NendRectangleHide(tag);
 		}
@@ -403,7 +403,7 @@ public class AdManager : Singleton<AdManager>
     /// </summary>
 	public void MoreAppShow(){
 		Debug.Log ("AdManager->MoreAppShow");
-		if ((int)WallType == 0) 
+		if (WallType == AdType.AdWallType.App) 
 		{
 			ApppWallShow();
 		}
@@ -417,7 +417,7 @@ public class AdManager : Singleton<AdManager>
 	/// ビデオ広告表示
 	/// </summary>
 	public void MovieShow(Action endaction){
-		if ((int)MovieType == 0) 
+		if (MovieType == AdType.AdMovieType.Imobile) 
 		{
 			ImobileMovieShow (endaction);
 		}
@@ -747,7 +747,7 @@ public class AdManager : Singleton<AdManager>
     {
         NendInterParam inter = nenddata.Interstitial;
         //デモモードの場合は広告IDを強制的にデモモードの設定にする
-        if ((int)inter.mode == 0)
+        if (inter.mode == NendInterParam.Mode.Demo)
         {
             interid.apiKey = "YOUR_NEND_DEMO_API_KEY";
 			interid.spotID = "YOUR_NEND_DEMO_SPOT_ID";

@@ -697,7 +697,7 @@ public class BtnManager : Singleton<BtnManager>
 		if (!serifManager.IsConverSation) {
 			// Index 2 is the gimmick close button, which is shown only when no conversation is
 			// running.
-			btn [2].SetActive (true);
+			btn [(int)btnIndex.Close].SetActive (true);
 		}
 
 		for (int i = 0; i < gimmicChild.Length; i++) {
@@ -783,7 +783,7 @@ public class BtnManager : Singleton<BtnManager>
 		DisableBtns ();
 
 		if (!serifManager.IsConverSation) {
-			btn [2].SetActive (true);
+			btn [(int)btnIndex.Close].SetActive (true);
 		}
 
 		for (int i = 0; i < gimmicChild.Length; i++) {
@@ -917,7 +917,7 @@ public class BtnManager : Singleton<BtnManager>
 	void ShowGimmicUp(){
 		gimmic.SetActive (true);
 		if (!btn [(int)btnIndex.Close].gameObject.activeSelf) {
-			btn [2].SetActive (true); // ギミックUP用戻るボタン表示
+			btn [(int)btnIndex.Close].SetActive (true); // ギミックUP用戻るボタン表示
 		}
 		if (!serifManager.words.activeSelf) {
 			serifManager.words.SetActive (true);

@@ -675,25 +675,25 @@ public class SerifManager : Singleton<SerifManager>
 				itemManager.DisableItemBoxProtect ();
 			
 			// Only one button set is restored: the item button, else the gimmick button, else the
-			// basic buttons 0 and 1 unless the stage is 1.
+			// left and right arrows unless the stage is 1.
 			if (btnManager.btn [4].ActiveSelf () == false && btnManager.gimmicItemUpFlg == true) {
 				btnManager.btn [4].SetActive (true);
 				return;
 				
-			} else if (btnManager.btn [2].ActiveSelf () == false && btnManager.gimmicUpFlg == true) {	// ギミック処理を通っていたらギミックボタンを有効化
-				btnManager.btn [2].SetActive (true);
+			} else if (btnManager.btn [(int)btnIndex.Close].ActiveSelf () == false && btnManager.gimmicUpFlg == true) {	// ギミック処理を通っていたらギミックボタンを有効化
+				btnManager.btn [(int)btnIndex.Close].SetActive (true);
 				return;
 				
 			} else if (btnManager.nowStage == 1) {
 				
 				return;
 			}
-			if (btnManager.btn [0].ActiveSelf () == false) {
-				btnManager.btn [0].SetActive (true);
+			if (btnManager.btn [(int)btnIndex.Left].ActiveSelf () == false) {
+				btnManager.btn [(int)btnIndex.Left].SetActive (true);
 				}
 			
-			if (btnManager.btn [1].ActiveSelf () == false) {
-					btnManager.btn [1].SetActive(true);
+			if (btnManager.btn [(int)btnIndex.Right].ActiveSelf () == false) {
+					btnManager.btn [(int)btnIndex.Right].SetActive(true);
 				}
 		
 		} else if (isActiveTextWindow == true) {
@@ -714,8 +714,8 @@ public class SerifManager : Singleton<SerifManager>
 			if (btnManager.btn [4].ActiveSelf () == false && btnManager.gimmicItemUpFlg == true) {
 				btnManager.btn [4].SetActive (true);
 				
-			} else if (btnManager.btn [2].ActiveSelf () == false && btnManager.gimmicUpFlg == true) {	// ギミック処理を通っていたらギミックボタンを有効化
-				btnManager.btn [2].SetActive (true);
+			} else if (btnManager.btn [(int)btnIndex.Close].ActiveSelf () == false && btnManager.gimmicUpFlg == true) {	// ギミック処理を通っていたらギミックボタンを有効化
+				btnManager.btn [(int)btnIndex.Close].SetActive (true);
 			}
 		}
 	}

@@ -473,7 +473,7 @@ public class UIManager : Singleton <UIManager> {
 	public void ShowJoint() {
 
 		// Element 1 of inActivs is always taken as the joint object.
-		GameObject jointObj = 	inActivs [1] as GameObject;
+		GameObject jointObj = 	inActivs [1];
 
 		jointObj.SetActive (true);
 	}
@@ -482,7 +482,7 @@ public class UIManager : Singleton <UIManager> {
 
 	public void Next_Secene() {
 
-		GameObject jointObj = 	inActivs [1] as GameObject;
+		GameObject jointObj = 	inActivs [1];
 
 		// The screen is made opaque black even when the call is then ignored as a repeat.
 		MyExtention.SetActive (fadeAnime, true);
@@ -505,7 +505,7 @@ public class UIManager : Singleton <UIManager> {
 	}
 
 	public void Retry_Secene() {
-		GameObject jointObj = 	inActivs [1] as GameObject;
+		GameObject jointObj = 	inActivs [1];
 
 		//ジョイントシーン残ってたら消します
 		

@@ -100,7 +100,7 @@ public class AdManager : Singleton<AdManager>
     private void LoadPrefs()
     {
         string adenable = PlayerPrefs.GetString("adenable", "adon");
-        IsAd = adenable == "adon" ? true : false;
+        IsAd = adenable == "adon";
 		Debug.Log (PlayerPrefs.GetString ("adenable", "adon"));
         //ディスプレイ情報取得
 		GetDispInfo ();
@@ -456,7 +456,6 @@ public class AdManager : Singleton<AdManager>
         //設定がなければ何もしない
         if (nenddata.BannersList.Count > 0)
         {
-            Transform parent = transform;
             for (int i = 0; i < nenddata.BannersList.Count; i++)
             {
                 GameObject gameobj = new GameObject();
@@ -819,8 +818,6 @@ public class AdManager : Singleton<AdManager>
     public void OnClickInterstitialAd(object sender, NendAdInterstitialClickEventArgs args)
     {
         Debug.Log("広告のクリックイベントを受け取りました。");
-        // クリックイベント
-        var temp = args.ClickType;
     }
 
     /// <summary>
@@ -830,8 +827,6 @@ public class AdManager : Singleton<AdManager>
     public void OnShowInterstitialAd(object sender, NendAdInterstitialShowEventArgs args)
     {
         Debug.Log("広告の表示イベントを受け取りました。");
-        // 表示イベント
-        var temp = args.ShowResult;
     }
     #endregion
 
@@ -1018,7 +1013,6 @@ public class AdManager : Singleton<AdManager>
         //設定がなければ何もしない
         if (imobiledata.BannersList.Count > 0)
         {
-            Transform parent = transform;
             for (int i = 0; i < imobiledata.BannersList.Count; i++)
             {
                 // The component is added to a new GameObject, so setting imobile.name renames that
@@ -1076,11 +1070,6 @@ public class AdManager : Singleton<AdManager>
         //設定がなければ何もしない
         if (imobiledata.RectangleList.Count > 0)
         {
-            Transform parent = transform;
-            for (int i = 0; i < imobiledata.RectangleList.Count; i++)
-            {
-                AdSetting.Imobile.BannerList data = imobiledata.RectangleList[i];
-            }
             ImobileRectangleCreate();
         }
     }

@@ -30,30 +30,25 @@ public class CollectionManager : MonoBehaviour
 	}
 		
 	public void OnPressPicture(){
-		int num = (int)Consts.CollectionIndex.Picture;
 		// The serif list is indexed by the CollectionIndex value, so its order must match that
 		// enum.
-		StartCoroutine (FadeInText (serif [num]));
+		StartCoroutine (FadeInText (serif [(int)Consts.CollectionIndex.Picture]));
 	}
 
 	public void OnpressBook(){
-		int num = (int)Consts.CollectionIndex.Book;
-		StartCoroutine (FadeInText (serif [num]));
+		StartCoroutine (FadeInText (serif [(int)Consts.CollectionIndex.Book]));
 	}
 
 	public void OnpressPen(){
-		int num = (int)Consts.CollectionIndex.Pen;
-		StartCoroutine (FadeInText (serif [num]));
+		StartCoroutine (FadeInText (serif [(int)Consts.CollectionIndex.Pen]));
 	}
 
 	public void OnpressMonsterBook(){
-		int num = (int)Consts.CollectionIndex.MonsterBook;
-		StartCoroutine (FadeInText (serif [num]));
+		StartCoroutine (FadeInText (serif [(int)Consts.CollectionIndex.MonsterBook]));
 	}
 
 	public void OnpressKey(){
-		int num = (int)Consts.CollectionIndex.Key;
-		StartCoroutine (FadeInText (serif [num]));
+		StartCoroutine (FadeInText (serif [(int)Consts.CollectionIndex.Key]));
 	}
 
 	public void OnPressBtnClose(){

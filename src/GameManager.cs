@@ -158,7 +158,7 @@ public class GameManager : Singleton<GameManager>
     int no = (int)_collection;
 
     str = PlayerPrefs.GetString("Collection" + no, string.Empty);
-    return str == "true" ? true : false;
+    return str == "true";
   }
   protected bool CheckCompleteCollection()
   {
@@ -175,12 +175,12 @@ public class GameManager : Singleton<GameManager>
         cnt++;
       }
     }
-    return cnt == 5 ? true : false;
+    return cnt == 5;
   }
 
   protected bool isPlayBadEnd()
   {
-    return PlayerPrefs.GetString("BadEnd", string.Empty) == "true" ? true : false;
+    return PlayerPrefs.GetString("BadEnd", string.Empty) == "true";
   }
 
   #endregion

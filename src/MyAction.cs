@@ -68,7 +68,6 @@ public static class MyAction
 	{
 		float pos = 0;
 		float addTime = 0;
-		float startA = _sprite.color.a;
 		Vector3 orignPos =  _sprite.transform.localPosition;
 		float startPos = _sprite.transform.localPosition.y;
 		while (addTime <= _time)

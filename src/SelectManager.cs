@@ -19,7 +19,6 @@ public class SelectManager : Singleton<SelectManager>
 
 	private void Start ()
 	{
-		string getKey = PlayerPrefs.GetString("BadEnd", string.Empty);
 		SetStageSelect();
 
 		// The second page and the arrows are enabled only when all five "Collection{i}" keys hold

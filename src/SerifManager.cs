@@ -426,7 +426,6 @@ public class SerifManager : Singleton<SerifManager>
 		// 1.43 scale so the scale applies to native size, not a previous size.
 		ShowLeftChara ();										// 主人公を表示
 		preLeftChara = _charaName;
-		int charaNo = (int)_charaName;
 		character [0].spriteName = "chara_" + _charaName;
 		character [0].ResetPixcelPerfect ();					// 画像のピクセルを原寸に
 		character [0].SetUISpriteSize(1.43F);					// サイズを設定

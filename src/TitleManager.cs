@@ -66,7 +66,6 @@ public class TitleManager : MonoBehaviour {
 	/// </summary>
     public void OnPressStartBtn(){
 
-        var sprite = fadesprite;
 
         // The fade sprite must be active before it fades in, or the fade would not be seen; the
         // scene then loads in the callback.
@@ -74,7 +73,7 @@ public class TitleManager : MonoBehaviour {
 
 		AudioController.Play ("OP");
 
-        StartCoroutine (MyEffect.AlphaFade (sprite, 2.5f, 255, ()=>{
+        StartCoroutine (MyEffect.AlphaFade (fadesprite, 2.5f, 255, ()=>{
             
             // Loads the scene whose name matches the enum member's name, so the members must keep
             // the names of the scenes.
@@ -90,13 +89,12 @@ public class TitleManager : MonoBehaviour {
 	/// </summary>
     public void OnpressSelectBtn(){
 
-        var sprite = fadesprite;
         
 
         fadesprite.SetActive (true);
 
         
-        StartCoroutine (MyEffect.AlphaFade (sprite, 0.5f, 255, ()=>{
+        StartCoroutine (MyEffect.AlphaFade (fadesprite, 0.5f, 255, ()=>{
             
             Application.LoadLevel ("StageSelect");
             
@@ -111,13 +109,12 @@ public class TitleManager : MonoBehaviour {
 	/// </summary>
 	public void OnpressCollectionBtn(){
 		
-		var sprite = fadesprite;
 		
 		
 		fadesprite.SetActive (true);
 		
 		
-		StartCoroutine (MyEffect.AlphaFade (sprite, 0.5f, 255, ()=>{
+		StartCoroutine (MyEffect.AlphaFade (fadesprite, 0.5f, 255, ()=>{
 			
 			Application.LoadLevel ("Collection");
 			

@@ -27,18 +27,6 @@ namespace NendUnityPlugin.Common
         FAILED_AD_REQUEST = 2,
         FAILED_AD_DOWNLOAD = 3,
     }
-
-    public enum NendAdInterstitialClickType
-    {
-        DOWNLOAD = 0,
-        CLOSE = 1,
-    }
-
-    public enum NendAdInterstitialShowResult
-    {
-        SUCCESS = 0,
-        NOT_LOADED = 1,
-    }
 }
 
 namespace NendUnityPlugin.Platform
@@ -78,15 +66,9 @@ namespace NendUnityPlugin.AD
         public NendAdInterstitialStatusCode StatusCode { get; set; }
     }
 
-    public class NendAdInterstitialClickEventArgs : EventArgs
-    {
-        public NendAdInterstitialClickType ClickType { get; set; }
-    }
+    public class NendAdInterstitialClickEventArgs : EventArgs { }
 
-    public class NendAdInterstitialShowEventArgs : EventArgs
-    {
-        public NendAdInterstitialShowResult ShowResult { get; set; }
-    }
+    public class NendAdInterstitialShowEventArgs : EventArgs { }
 
     /// <summary>
     /// nend interstitial: a plain singleton that records the ids it was loaded with and each spot it

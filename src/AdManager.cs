@@ -832,12 +832,12 @@ public class AdManager : Singleton<AdManager>
 
     #endregion
 
-    #region nendレクタングル広告
+    #region nendアイコン広告の表示切替
 
     /// <summary>
     /// Nend広告アイコン広告表示
     /// </summary>
-    public void NendRectShow(params string[] tag)
+    public void NendIconsShow(params string[] tag)
     {
         // Passing no tags shows every icon.
         if (tag.Length == 0)
@@ -853,7 +853,7 @@ public class AdManager : Singleton<AdManager>
     /// <summary>
     /// Nend広告アイコン広告非表示
     /// </summary>
-    public void NendRectHide(params string[] tag)
+    public void NendIconsHide(params string[] tag)
     {
         if (tag.Length == 0)
         {

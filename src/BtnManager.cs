@@ -157,8 +157,8 @@ public class BtnManager : Singleton<BtnManager>
 		// Original positions are saved so that a zoomed gimmick can be put back exactly where it
 		// was when it closes.
 		for (int i = 0; i < gimmicChildNum; i++) {
-			Transform ハート = gimmic.transform.GetChild (i);
-			gimmicChild [i] = ハート.gameObject;
+			Transform child = gimmic.transform.GetChild (i);
+			gimmicChild [i] = child.gameObject;
 			gimmicChildPos [i] = gimmicChild [i].transform.position;
 		}
 
@@ -170,8 +170,8 @@ public class BtnManager : Singleton<BtnManager>
 		gimmicItemChild = new GameObject[gimmicItemChildNum];
 		gimmicItemChildPos = new Vector3[gimmicItemChildNum];
 		for (int i = 0; i < gimmicItemChildNum; i++) {
-			Transform ハート = gimmicItem.transform.GetChild (i);
-			gimmicItemChild [i] = ハート.gameObject;
+			Transform child = gimmicItem.transform.GetChild (i);
+			gimmicItemChild [i] = child.gameObject;
 			gimmicItemChildPos [i] = gimmicItemChild [i].transform.position;
 		}
 		// The menu is hidden only after this short wait, once the other scripts have had time to
@@ -970,7 +970,7 @@ public class BtnManager : Singleton<BtnManager>
 			// ForAdMode
 			if (AdManager.IsAd ) {
 				Singleton<AdManager>.Instance.RectangleShow (string.Empty);
-				Singleton<AdManager>.Instance.NendRectHide ();
+				Singleton<AdManager>.Instance.NendIconsHide ();
 				Singleton<AdManager>.Instance.BannerHide ("下段バナー");
 				Singleton<AdManager>.Instance.BannerHide ("下段Up中バナー");
 				Singleton<AdManager>.Instance.BannerHide ("上段バナー");
@@ -987,7 +987,7 @@ public class BtnManager : Singleton<BtnManager>
 			// ForAdMode
 			if (AdManager.IsAd ) {
 				Singleton<AdManager>.Instance.RectangleHide (string.Empty);
-				Singleton<AdManager>.Instance.NendRectShow ();
+				Singleton<AdManager>.Instance.NendIconsShow ();
 				Singleton<AdManager>.Instance.BannerShow ("下段バナー");
 				Singleton<AdManager>.Instance.BannerShow ("上段バナー");
                 //インタースティシャル表示

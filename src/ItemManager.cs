@@ -363,11 +363,11 @@ public class ItemManager : Singleton<ItemManager>
         return false;
     }
 
-	public void ItemGet(int _messageArgment, GameTextData.SoundSwitch _sound = GameTextData.SoundSwitch.ON, ScreenUp _upMode = ScreenUp.On)
+	public void ItemGet(int _itemNo, GameTextData.SoundSwitch _sound = GameTextData.SoundSwitch.ON, ScreenUp _upMode = ScreenUp.On)
 	{
-		// The source sprite must be named "Item{_messageArgment}" in the scene; it is hidden and
+		// The source sprite must be named "Item{_itemNo}" in the scene; it is hidden and
 		// its sprite id is copied into the slot.
-		tk2dSprite _sprite = GameObject.Find("Item" + _messageArgment).GetComponent<tk2dSprite>();
+		tk2dSprite _sprite = GameObject.Find("Item" + _itemNo).GetComponent<tk2dSprite>();
 
 		_sprite.SetActive(false);
 

@@ -149,22 +149,22 @@ public class PlayerAction : Singleton<PlayerAction>
             //当たり判定のあるオブジェクトにタッチしたか
             if (touch2D) 
             {
-                Transform transform = touch2D.transform;
-                print("2D Hit Name ======="+transform);
+                Transform target = touch2D.transform;
+                print("2D Hit Name ======="+target);
 				//uiマネージャーが持っていたらそっちに横流し
 				if (uiManager != null)
 				{
-					uiManager.UIAction2D(transform);
+					uiManager.UIAction2D(target);
 				}
 				//ボタンマネージャーが持っていたらこっちで実行
 				if (btnManager != null)
 				{
-					btnManager.BtnAction2D(transform);
+					btnManager.BtnAction2D(target);
 				}
 				//最後にギミックマネージャーがこのメソッド持ってたらこっちのメソッド呼ぶ
 				if (gameManager != null)
 				{
-					gameManager.CommonTouchAction2D(transform);
+					gameManager.CommonTouchAction2D(target);
 				}
             }
            

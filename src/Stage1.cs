@@ -105,7 +105,7 @@ public class Stage1 : GameManager {
 	{
 
 				StartCoroutine(uiManager.FadeInAnnounsUI());
-				Singleton<AdManager>.Instance.NendRectHide();
+				Singleton<AdManager>.Instance.NendIconsHide();
 				isShowAnnouns = true;
 	}
 

@@ -142,12 +142,12 @@ public class Stage13 : GameManager
 	void BoxEventSerif()
 	{
 		string str = LoadStageConversation(1 , boxEventCount);
-		GameTextData.CharaName charaNo = LoadStageConversationChara(1 , boxEventCount);
+		GameTextData.CharaName chara = LoadStageConversationChara(1 , boxEventCount);
 		GameTextData.CharaFaceType charaFace = LoadStageFace(1 , boxEventCount);
 
 		serifManager.SetText(str);
-		serifManager.SetCharacter(charaNo);
-		serifManager.SetCharaFace(charaNo , charaFace);
+		serifManager.SetCharacter(chara);
+		serifManager.SetCharaFace(chara , charaFace);
 
 		// The first line switches into the upper dialogue mode and locks the item box so no item
 		// can be used mid-dialogue.
@@ -175,12 +175,12 @@ public class Stage13 : GameManager
 	protected override void SetStartSerif()
 	{
 		string str = LoadStageConversation(0 , startSerifCount);
-		GameTextData.CharaName charaNo = LoadStageConversationChara(0 , startSerifCount);
+		GameTextData.CharaName chara = LoadStageConversationChara(0 , startSerifCount);
 		GameTextData.CharaFaceType charaFace = LoadStageFace(0 , startSerifCount);
 
 		serifManager.SetText(str);
-		serifManager.SetCharacter(charaNo);
-		serifManager.SetCharaFace(charaNo , charaFace);
+		serifManager.SetCharacter(chara);
+		serifManager.SetCharaFace(chara , charaFace);
 		if(startSerifCount == 0)
 		{
 			setModeForGimmic = OnUpSerif.OFF;

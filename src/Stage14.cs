@@ -155,12 +155,12 @@ public class Stage14 : GameManager
 	protected override void SetStartSerif()
 	{
 		string str = LoadStageConversation(0 , startSerifCount);
-		GameTextData.CharaName charaNo = LoadStageConversationChara(0 , startSerifCount);
+		GameTextData.CharaName chara = LoadStageConversationChara(0 , startSerifCount);
 		GameTextData.CharaFaceType charaFace = LoadStageFace(0 , startSerifCount);
 
 		// The start dialogue here is a single line: it is shown once and ends at once, with no
 		// advance button.
-		serifManager.EnableUpSerif(str, charaNo);
+		serifManager.EnableUpSerif(str, chara);
 		startEnd = true;
 		ConverSation = null;
 	}

@@ -314,12 +314,12 @@ public class Stage15 : GameManager
 	void TrueEndEvent()
 	{
 		string str = LoadStageConversation(4 , eventSerifCount);
-		GameTextData.CharaName charaNo = LoadStageConversationChara(4 , eventSerifCount);
+		GameTextData.CharaName chara = LoadStageConversationChara(4 , eventSerifCount);
 		GameTextData.CharaFaceType charaFace = LoadStageFace(4 , eventSerifCount);
 
 		serifManager.SetText(str);
-		serifManager.SetCharacter(charaNo);
-		serifManager.SetCharaFace(charaNo , charaFace);
+		serifManager.SetCharacter(chara);
+		serifManager.SetCharaFace(chara , charaFace);
 		// Event steps are tied to fixed line indexes: 7 fire, 11 and 15 picture swaps, 20
 		// rockfall, 21 pictures fade; editing the line table shifts these.
 		if(eventSerifCount == 0)
@@ -420,12 +420,12 @@ public class Stage15 : GameManager
 	void GetKeyEvent()
 	{
 		string str = LoadStageConversation(3 , eventSerifCount);
-		GameTextData.CharaName charaNo = LoadStageConversationChara(3 , eventSerifCount);
+		GameTextData.CharaName chara = LoadStageConversationChara(3 , eventSerifCount);
 		GameTextData.CharaFaceType charaFace = LoadStageFace(3 , eventSerifCount);
 
 		serifManager.SetText(str);
-		serifManager.SetCharacter(charaNo);
-		serifManager.SetCharaFace(charaNo , charaFace);
+		serifManager.SetCharacter(chara);
+		serifManager.SetCharaFace(chara , charaFace);
 		if(eventSerifCount == 0)
 		{
 			setModeForGimmic = OnUpSerif.OFF;
@@ -448,12 +448,12 @@ public class Stage15 : GameManager
 	void OutSideEvent()
 	{
 		string str = LoadStageConversation(2 , eventSerifCount);
-		GameTextData.CharaName charaNo = LoadStageConversationChara(2 , eventSerifCount);
+		GameTextData.CharaName chara = LoadStageConversationChara(2 , eventSerifCount);
 		GameTextData.CharaFaceType charaFace = LoadStageFace(2 , eventSerifCount);
 
 		serifManager.SetText(str);
-		serifManager.SetCharacter(charaNo);
-		serifManager.SetCharaFace(charaNo , charaFace);
+		serifManager.SetCharacter(chara);
+		serifManager.SetCharaFace(chara , charaFace);
 		if(eventSerifCount == 0)
 		{
 			setModeForGimmic = OnUpSerif.OFF;
@@ -476,12 +476,12 @@ public class Stage15 : GameManager
 	void FindEvent()
 	{
 		string str = LoadStageConversation(1 , eventSerifCount);
-		GameTextData.CharaName charaNo = LoadStageConversationChara(1 , eventSerifCount);
+		GameTextData.CharaName chara = LoadStageConversationChara(1 , eventSerifCount);
 		GameTextData.CharaFaceType charaFace = LoadStageFace(1 , eventSerifCount);
 		
 		serifManager.SetText(str);
-		serifManager.SetCharacter(charaNo);
-		serifManager.SetCharaFace(charaNo , charaFace);
+		serifManager.SetCharacter(chara);
+		serifManager.SetCharaFace(chara , charaFace);
 
 		// The first line blocks the item box, fades in the picture and eye, and fades out the BGM;
 		// the closing branch reverses each of these.
@@ -557,12 +557,12 @@ public class Stage15 : GameManager
 	protected override void SetStartSerif()
 	{
 		string str = LoadStageConversation(0 , startSerifCount);
-		GameTextData.CharaName charaNo = LoadStageConversationChara(0 , startSerifCount);
+		GameTextData.CharaName chara = LoadStageConversationChara(0 , startSerifCount);
 		GameTextData.CharaFaceType charaFace = LoadStageFace(0 , startSerifCount);
 
 		serifManager.SetText(str);
-		serifManager.SetCharacter(charaNo);
-		serifManager.SetCharaFace(charaNo , charaFace);
+		serifManager.SetCharacter(chara);
+		serifManager.SetCharaFace(chara , charaFace);
 		if(startSerifCount == 0)
 		{
 			setModeForGimmic = OnUpSerif.OFF;

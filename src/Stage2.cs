@@ -162,12 +162,12 @@ public class Stage2 : GameManager
 	protected override void SetStartSerif()
 	{
 		string str = LoadStageConversation(0 , startSerifCount);
-		GameTextData.CharaName charaNo = LoadStageConversationChara(0 , startSerifCount);
+		GameTextData.CharaName chara = LoadStageConversationChara(0 , startSerifCount);
 		GameTextData.CharaFaceType charaFace = LoadStageFace(0 , startSerifCount);
 
 		serifManager.SetText(str);
-		serifManager.SetCharacter(charaNo);
-		serifManager.SetCharaFace(charaNo , charaFace);
+		serifManager.SetCharacter(chara);
+		serifManager.SetCharaFace(chara , charaFace);
 		if(startSerifCount == 0)
 		{
 			setModeForGimmic = OnUpSerif.OFF;

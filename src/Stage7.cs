@@ -265,16 +265,16 @@ public class Stage7 : GameManager
 		// Each call shows the next line of conversation 4, so solcieEventCount is both the line
 		// index and the step.
 		string _setText = LoadStageConversation(4, solcieEventCount);
-		GameTextData.CharaName _set = 
+		GameTextData.CharaName _chara = 
 			LoadStageConversationChara(4, solcieEventCount);
 		GameTextData.CharaFaceType _face = 
 			LoadStageFace(4, solcieEventCount);
 			
 		serifManager.SetText(_setText);
-		serifManager.SetCharacter(_set);
-		serifManager.SetCharaFace(_set, _face);
+		serifManager.SetCharacter(_chara);
+		serifManager.SetCharaFace(_chara, _face);
 		
-		if(_set == CharaName.Solcie)
+		if(_chara == CharaName.Solcie)
 		{
 			serifManager.HideLeftChara();
 		}
@@ -294,7 +294,7 @@ public class Stage7 : GameManager
 			ConverSation = null;
 		}
 		// Solcie's name plate is hidden for the first five lines only (counts 0 to 4).
-		if(solcieEventCount <= 4 && _set == CharaName.Solcie)
+		if(solcieEventCount <= 4 && _chara == CharaName.Solcie)
 		{
 			serifManager.HideLeftNamePlate();
 		}
@@ -321,13 +321,13 @@ public class Stage7 : GameManager
 	void VolgOneSerif()
 	{
 		string _setText = LoadStageConversation(1, 0);
-		GameTextData.CharaName _set = 
+		GameTextData.CharaName _chara = 
 			LoadStageConversationChara(1, 0);
 		GameTextData.CharaFaceType _face = 
 			LoadStageFace(1, 0);
 		
-		serifManager.EnableUpSerif(_setText, _set);
-		serifManager.SetCharaFace(_set, _face);
+		serifManager.EnableUpSerif(_setText, _chara);
+		serifManager.SetCharaFace(_chara, _face);
 		ConverSation = null;
 		
 	}
@@ -352,13 +352,13 @@ public class Stage7 : GameManager
 	void AfterEventSerif()
 	{
 		string _setText = LoadStageConversation(3, 0);
-		GameTextData.CharaName _set = 
+		GameTextData.CharaName _chara = 
 			LoadStageConversationChara(3, 0);
 		GameTextData.CharaFaceType _face = 
 			LoadStageFace(3, 0);
 			
-		serifManager.EnableUpSerif(_setText, _set);
-		serifManager.SetCharaFace(_set, _face);
+		serifManager.EnableUpSerif(_setText, _chara);
+		serifManager.SetCharaFace(_chara, _face);
 		ConverSation = null;
 	}
 	
@@ -369,14 +369,14 @@ public class Stage7 : GameManager
 		// gives item 3 and hides button 4, 5 closes the gimmick item, the last step unlocks the
 		// box and marks the hat passed.
 		string _setText = LoadStageConversation(2, passEventCount);
-		GameTextData.CharaName _set = 
+		GameTextData.CharaName _chara = 
 			LoadStageConversationChara(2, passEventCount);
 		GameTextData.CharaFaceType _face = 
 			LoadStageFace(2, passEventCount);
 			
 		serifManager.SetText(_setText);
-		serifManager.SetCharacter(_set);
-		serifManager.SetCharaFace(_set, _face);
+		serifManager.SetCharacter(_chara);
+		serifManager.SetCharaFace(_chara, _face);
 		
 		if(passEventCount==0)
 		{
@@ -396,7 +396,7 @@ public class Stage7 : GameManager
 			serifManager.ShowLeftChara();
 			btnManager.btn[4].SetActive(false);
 			serifManager.SetText(_setText);
-			serifManager.SetCharacter(_set);
+			serifManager.SetCharacter(_chara);
 		}else if (passEventCount == 5)
 		{
 			 btnManager.GimmicItemClose();
@@ -428,14 +428,14 @@ public class Stage7 : GameManager
 	protected override void SetStartSerif ()
 	{
 		string _setText = LoadStageConversation(0, startSerifCount);
-		GameTextData.CharaName _set = 
+		GameTextData.CharaName _chara = 
 			LoadStageConversationChara(0, startSerifCount);
 		GameTextData.CharaFaceType _face = 
 			LoadStageFace(0, startSerifCount);
 			
 		serifManager.SetText(_setText);
-		serifManager.SetCharacter(_set);
-		serifManager.SetCharaFace(_set, _face);
+		serifManager.SetCharacter(_chara);
+		serifManager.SetCharaFace(_chara, _face);
 		
 		if(startSerifCount==0)
 		{
@@ -447,7 +447,7 @@ public class Stage7 : GameManager
 			// The first item is handed out on the second start line, with the character shown.
 			itemManager.ItemGet(0, GameTextData.SoundSwitch.OFF, ItemManager.ScreenUp.On);
 			serifManager.SetText(_setText);
-			serifManager.SetCharacter(_set);
+			serifManager.SetCharacter(_chara);
 			serifManager.ShowChara();
 		}else if (startSerifCount == GetSerifLength(0))
 		{

@@ -186,13 +186,13 @@ public class Stage9 : GameManager
 	void SolcieHint()
 	{
 		string _setText = LoadStageConversation(1, 0);
-		GameTextData.CharaName _set = 
+		GameTextData.CharaName _chara = 
 			LoadStageConversationChara(1, 0);
 		GameTextData.CharaFaceType _face = 
 			LoadStageFace(1, 0);
 		
-		serifManager.EnableUpSerif(_setText, _set);
-		serifManager.SetCharaFace(_set, _face);
+		serifManager.EnableUpSerif(_setText, _chara);
+		serifManager.SetCharaFace(_chara, _face);
 		ConverSation = null;
 		
 	}
@@ -203,14 +203,14 @@ public class Stage9 : GameManager
 	protected override void SetStartSerif ()
 	{
 		string _setText = LoadStageConversation(0, startSerifCount);
-		GameTextData.CharaName _set = 
+		GameTextData.CharaName _chara = 
 			LoadStageConversationChara(0, startSerifCount);
 		GameTextData.CharaFaceType _face = 
 			LoadStageFace(0, startSerifCount);
 			
 		serifManager.SetText(_setText);
-		serifManager.SetCharacter(_set);
-		serifManager.SetCharaFace(_set, _face);
+		serifManager.SetCharacter(_chara);
+		serifManager.SetCharaFace(_chara, _face);
 		
 		if(startSerifCount==0)
 		{

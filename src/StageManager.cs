@@ -102,7 +102,7 @@ public class StageManager : Singleton<StageManager>
 		if (AdManager.Instance != null) {
 			AdManager.Instance.RectangleShow ("レクタングル");
 
-			AdManager.Instance.NendRectHide ();
+			AdManager.Instance.NendIconsHide ();
 			AdManager.Instance.NendBannerHide ("下段バナー");
 		}
 		

@@ -287,7 +287,7 @@ public class UIManager : Singleton <UIManager> {
 	/// 地図画面を表すモーダルウィンドウの表示
 	/// </summary>
 	public void ShowMap() {
-		AdManager.Instance.NendRectHide ();
+		AdManager.Instance.NendIconsHide ();
 		MyExtention.SetActive (map, true);
 		MyExtention.VailCollider (btnManager.defenceCollier);
 		// Index 0 is the God close button and index 1 the Devil one; any other difficulty shows
@@ -301,9 +301,9 @@ public class UIManager : Singleton <UIManager> {
 
 
 	public void HideMap() {
-		// Reverses ShowMap step for step: banner back, map hidden, defence collider off, close
+		// Reverses ShowMap step for step: icon ads back, map hidden, defence collider off, close
 		// button hidden.
-		AdManager.Instance.NendRectShow ();
+		AdManager.Instance.NendIconsShow ();
 		MyExtention.SetActive (map, false);
 		MyExtention.InVailCollider (btnManager.defenceCollier);
 		if (addifficulty == "God") {
@@ -368,11 +368,11 @@ public class UIManager : Singleton <UIManager> {
 	public IEnumerator CloseAnnouns(){
 		btnManager.DisableDefece ();
 		for (int i = 0; i < announsUI.Length; i++) {
-			// This callback runs once per element, so the panel is hidden and the banner shown
+			// This callback runs once per element, so the panel is hidden and the icon ads shown
 			// several times.
 			StartCoroutine(MyEffect.AlphaFade(announsUI[i], 0.3f, 0, () => {
 				MyExtention.SetActive(announs, false);
-				AdManager.Instance.NendRectShow ();
+				AdManager.Instance.NendIconsShow ();
 			}));
 		}
 		// The text fade is 0.6 s, longer than the 0.3 s element fades, so the panel is hidden last

@@ -46,7 +46,7 @@ public class AdTests
 		Assert.False(Ad<NendAdBanner>("NendAdRectangle00").IsShown);
 
 		var icon = Ad<NendAdIcon>("NendAdIcon00");
-		ad.NendRectShow("アイコン");
+		ad.NendIconsShow("アイコン");
 		Assert.True(icon.IsShown);
 		var m = icon.Param.icon[0].margin;
 		Assert.Equal((30f, 48f, 70f, 480f, 40), (m.left, m.top, m.right, m.bottom, icon.Param.icon[0].size));

@@ -2,7 +2,7 @@ using UnityEngine;
 using NendUnityPlugin.AD;
 using static Player;
 
-/// <summary>Jobs 6-14: the shared stage managers played through stage scenes.</summary>
+/// <summary>The shared stage managers played through stage scenes.</summary>
 public class StagePlayTests
 {
 	static T Find<T>(string name) { return GameObject.Find(name).GetComponent<T>(); }

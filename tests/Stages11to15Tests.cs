@@ -1,9 +1,9 @@
 using UnityEngine;
 using static Player;
-using static Play1115;
+using static Stages11to15Play;
 
 // Stages 11-15 played from their start: objects built where the handlers look for them, taps through PlayerAction.
-static class Play1115
+static class Stages11to15Play
 {
 	/// <summary>The same tap, times in a row.</summary>
 	public static void TapTimes(string name, int times) { for (int i = 0; i < times; i++) Tap(name); }

@@ -6,7 +6,7 @@ using static Player;
 /// Stages 1-5's own moves. The test classes derive from it so that its Tap (0.3 s, and only what
 /// the player sees) comes before Player's.
 /// </summary>
-public abstract class Play15
+public abstract class Stages1to5Play
 {
 	/// <summary>A wide swipe target, clear of the other objects.</summary>
 	public static tk2dSprite Wide(string name, Transform parent)
@@ -89,7 +89,7 @@ public abstract class Play15
 	public static void NotCleared() { Assert.False(Player.Cleared); }
 }
 
-public class Stage1Tests : Play15
+public class Stage1Tests : Stages1to5Play
 {
 	static void Build()
 	{
@@ -126,7 +126,7 @@ public class Stage1Tests : Play15
 	}
 }
 
-public class Stage2Tests : Play15
+public class Stage2Tests : Stages1to5Play
 {
 	[Fact]
 	public void SwipedMatGivesTheHandleThatOpensTheShelf()
@@ -185,7 +185,7 @@ public class Stage2Tests : Play15
 	}
 }
 
-public class Stage3Tests : Play15
+public class Stage3Tests : Stages1to5Play
 {
 	[Fact]
 	public void KeyKnifeCakeAndClockGiveTheLeg()
@@ -254,7 +254,7 @@ public class Stage3Tests : Play15
 	}
 }
 
-public class Stage4Tests : Play15
+public class Stage4Tests : Stages1to5Play
 {
 	static void Build()
 	{
@@ -332,7 +332,7 @@ public class Stage4Tests : Play15
 	}
 }
 
-public class Stage5Tests : Play15
+public class Stage5Tests : Stages1to5Play
 {
 	[Fact]
 	public void WipedWindowGivesTheCodeThenTheKeyForVolg()

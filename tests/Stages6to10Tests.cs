@@ -1,10 +1,10 @@
 // Stages 6-10 played from their start to their clear (or stage 10's bad end) through PlayerAction's taps and swipes.
 using UnityEngine;
 using static Player;
-using static Play610;
+using static Stages6to10Play;
 
 /// <summary>Stages 6-10's own start, item sources and code entry.</summary>
-static class Play610
+static class Stages6to10Play
 {
 	/// <summary>Stage n with its objects, its start conversation advanced to the end and the window closed.</summary>
 	public static void Start(int n, Action build, string[] ups, string[] itemUps)
